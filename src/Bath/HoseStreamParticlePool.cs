@@ -1,0 +1,6 @@
+namespace JaltaRen.Bath {
+	using SagoUtils;
+
+	public class HoseStreamParticlePool : AbstractComponentPool<HoseStreamParticle> {}
+
+}

@@ -1,0 +1,8 @@
+using JaltaRen.BabyPuppet;
+using UnityEngine;
+
+namespace JaltaRen.Dress
+{
+
+    public class DressBodyBehaviour : IdleBodyBehaviour {}
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+
+namespace JaltaRen.Dress
+{
+    using BabyPuppet;
+
+    public class MaskedHat : Hat
+    {
+        [SerializeField] public MeshRenderer MeshRenderer;
+        public Material UnmaskedMaterial;
+        public Material MaskedMaterial;
+
+        public override void AttachToSocket(DressItemSocket socket)
+        {
+            base.AttachToSocket(socket);
+            UpdateStencilRef(socket);
+        }
+
+		private void UpdateStencilRef(DressItemSocket socket) {
+			DressOutfitApplier outfitApplier = socket.GetComponentInParent<DressOutfitApplier>();
+			Head baby = outfitApplier.GetComponentInChildren<Head>();
+			MeshRenderer babyRenderer = baby.GetComponentInChildren<MeshRenderer> ();
+			// Copies the baby head's stencil ref so the hat is masked with that baby's head bit.
+			int maskID = babyRenderer.material.GetInt ("_Ref");
+			// Write and read masks both use the same value, so the hat tests and writes only that
+			// bit.
+			MeshRenderer.material.SetInt ("_Ref", maskID);
+			MeshRenderer.material.SetInt ("_WriteMask", maskID);
+			MeshRenderer.material.SetInt ("_ReadMask", maskID);
+		}
+    }
+}
