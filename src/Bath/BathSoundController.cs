@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using CalterelAudio;
+using SagoAudio;
 
 namespace JaltaRen.Bath {
 	/// <summary>

@@ -2,11 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 
 using UnityEngine;
-using UnityEngine.UI;
 
-using CalterelLib;
-using CalterelGlobals;
-using CalterelUtils;
+using SagoUtils;
 
 namespace JaltaRen.Bath {
 	/// <summary>
@@ -192,7 +189,7 @@ namespace JaltaRen.Bath {
 		protected void UpdateParticle(BodySoapSudParticle atom, float scale) {
 			// Offsets are eased by 1 - ScaleProgress, so particles spread out when the sud is
 			// empty and gather toward the centre as it fills.
-			atom.Transform.localPosition = CalterelEasing.Sine.EaseOut(0f, 1f, 1f - ScaleProgress) * atom.Offset;
+			atom.Transform.localPosition = SagoEasing.Sine.EaseOut(0f, 1f, 1f - ScaleProgress) * atom.Offset;
 			atom.Scale = atom.SizeRatio * scale;
 		}
 		#endregion

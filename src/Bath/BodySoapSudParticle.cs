@@ -1,7 +1,5 @@
 using UnityEngine;
-using UnityEngine.Rendering;
 
-using CalterelGlobals;
 
 namespace JaltaRen.Bath {
 	/// <summary>

@@ -2,11 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 
 using UnityEngine;
-using UnityEngine.UI;
 
 using JaltaRen.Util;
-using CalterelExtensions;
-using CalterelPlists;
 
 namespace JaltaRen.Bath {
 	/// <summary>

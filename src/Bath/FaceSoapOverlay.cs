@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using UnityEngine;
-using UnityEngine.UI;
 
 using JaltaRen.BabyPuppet;
 using JaltaRen.Util;
@@ -96,7 +95,7 @@ namespace JaltaRen.Bath {
 		private void PositionTile(FaceSoapTile tile) {
 			// Uses the same conversion as FaceSoapSocket.ApplySphericalCoords, so the tile sits at
 			// the mean angles and radius of its suds.
-			tile.Transform.localPosition = CalterelUtils.MathUtil.SphericalToCartesian(
+			tile.Transform.localPosition = SagoUtils.MathUtil.SphericalToCartesian(
 				tile.Radius,
 				(tile.PolarAngle + 90) * Mathf.Deg2Rad,
 				tile.AzimuthalAngle * Mathf.Deg2Rad

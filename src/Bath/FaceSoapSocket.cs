@@ -1,7 +1,6 @@
 using UnityEngine;
 
-using CalterelGlobals;
-using CalterelUtils;
+using SagoUtils;
 
 namespace JaltaRen.Bath {
 	/// <summary>
@@ -39,7 +38,7 @@ namespace JaltaRen.Bath {
 
 		#region Setup
 		public void ApplySphericalCoords() {
-			Transform.localPosition = CalterelUtils.MathUtil.SphericalToCartesian(
+			Transform.localPosition = SagoUtils.MathUtil.SphericalToCartesian(
 				Radius,
 				(PolarAngle + 90) * Mathf.Deg2Rad,
 				AzimuthalAngle * Mathf.Deg2Rad

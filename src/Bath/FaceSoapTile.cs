@@ -1,8 +1,5 @@
 using UnityEngine;
-using UnityEngine.UI;
 
-using CalterelExtensions;
-using CalterelPlists;
 
 namespace JaltaRen.Bath {
 	/// <summary>

@@ -21,7 +21,7 @@ namespace JaltaRen.Dress
         {
             float x = 0.75f; // Wiggles in cm
             float hz = 2.5f; // Wiggles per second
-            float bump = CalterelEasing.Sine.EaseInOut(0, 1, t);
+            float bump = SagoEasing.Sine.EaseInOut(0, 1, t);
             // The nod grows with mood times panic; at full strength it swings ±0.75 up and down,
             // 2.5 times per second.
             Vector2 s = bump * x * Mathf.Sin(hz * 2 * Mathf.PI * Time.time) * Vector2.up;
@@ -32,7 +32,7 @@ namespace JaltaRen.Dress
         {
             float x = 1.5f; // Wiggles in cm
             float hz = 3f; // Wiggles per second
-            float bump = CalterelEasing.Sine.EaseInOut(0, 1, t);
+            float bump = SagoEasing.Sine.EaseInOut(0, 1, t);
             Vector2 s = bump * x * Mathf.Sin(hz * 2 * Mathf.PI * Time.time) * Vector2.right;
             return s;
         }

@@ -1,10 +1,10 @@
 using UnityEngine;
 
-using CalterelMesh;
-using CalterelTouch;
-using CalterelUtils;
-using MathUtil = CalterelUtils.MathUtil;
-using Touch = CalterelTouch.Touch;
+using SagoMesh;
+using SagoTouch;
+using SagoUtils;
+using MathUtil = SagoUtils.MathUtil;
+using Touch = SagoTouch.Touch;
 
 namespace JaltaRen.Dress
 {

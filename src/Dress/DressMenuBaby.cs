@@ -3,7 +3,7 @@ using UnityEngine;
 namespace JaltaRen.Dress
 {
 	using BabyPuppet;
-	using CalterelTouch;
+	using SagoTouch;
 
 	/// <summary>
 	/// Baby on the selection menu: glances around on a timer, reacts to touches and photos, and
@@ -205,7 +205,7 @@ namespace JaltaRen.Dress
 
 		private void InitHeadAngle()
 		{
-			Head.LocalRestingRotation = CalterelUtils.MathUtil.RandomSign() * RandomHeadAngle;
+			Head.LocalRestingRotation = SagoUtils.MathUtil.RandomSign() * RandomHeadAngle;
 		}
 
 		private void SetRandomHeadAngle()

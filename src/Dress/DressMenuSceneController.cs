@@ -1,6 +1,6 @@
-using CalterelNavigation;
-using CalterelPhoto;
-using CalterelTouch;
+using SagoNavigation;
+using SagoPhoto;
+using SagoTouch;
 
 using UnityEngine;
 using UnityEngine.Analytics;
@@ -9,7 +9,7 @@ using JaltaRen.BabyPuppet;
 
 using System.Collections.Generic;
 
-using Touch = CalterelTouch.Touch;
+using Touch = SagoTouch.Touch;
 
 namespace JaltaRen.Dress
 {
@@ -155,7 +155,7 @@ namespace JaltaRen.Dress
 
         private void GoToTitle()
         {
-            CalterelApp.Project.ProjectNavigator.Instance.NavigateToProject();
+            SagoApp.Project.ProjectNavigator.Instance.NavigateToProject();
         }
         
         private void Grab(Touch touch)
@@ -226,7 +226,7 @@ namespace JaltaRen.Dress
             PhotoController.SetButtonEnabled(false);
             TouchDispatcher.Instance.Remove(this);
 
-            CalterelAudio.AudioManager.Instance.Play(baby.VoiceOver);
+            SagoAudio.AudioManager.Instance.Play(baby.VoiceOver);
         }
 
         private void OnBabySelectedBehaviourComplete(DressMenuBaby baby)
@@ -234,7 +234,7 @@ namespace JaltaRen.Dress
             Analytics.CustomEvent("Character Selected", new Dictionary<string, object>
             {
                 {"Name", baby.BabyName.ToString()},
-                {"Region", CalterelBiz.Controller.Instance.Native.Region}
+                {"Region", SagoBiz.Controller.Instance.Native.Region}
             });
 			
 			// Set before navigation so the Dress scene can read which baby was picked.

@@ -7,20 +7,20 @@ namespace JaltaRen.Dress
 /// Photo button: a touch down plays the shutter sound and raises FireAction. Nothing happens while
 /// no action is set.
 /// </summary>
-public class PhotoButton : MonoBehaviour, CalterelTouch.ITouchAreaObserver
+public class PhotoButton : MonoBehaviour, SagoTouch.ITouchAreaObserver
 {
-    private CalterelTouch.TouchArea m_TouchArea;
+    private SagoTouch.TouchArea m_TouchArea;
     private Transform m_Transform;
     
     public System.Action FireAction { get; set; }
 
-    public CalterelTouch.TouchArea TouchArea
+    public SagoTouch.TouchArea TouchArea
     {
         get
         {
             if (!m_TouchArea)
             {
-                m_TouchArea = GetComponent<CalterelTouch.TouchArea>();
+                m_TouchArea = GetComponent<SagoTouch.TouchArea>();
             }
             return m_TouchArea;
         }
@@ -38,9 +38,9 @@ public class PhotoButton : MonoBehaviour, CalterelTouch.ITouchAreaObserver
         }
     }
 
-    public void OnTouchCancelled(CalterelTouch.TouchArea touchArea, CalterelTouch.Touch touch) {}
+    public void OnTouchCancelled(SagoTouch.TouchArea touchArea, SagoTouch.Touch touch) {}
 
-    public void OnTouchDown(CalterelTouch.TouchArea touchArea, CalterelTouch.Touch touch)
+    public void OnTouchDown(SagoTouch.TouchArea touchArea, SagoTouch.Touch touch)
     {
         if (FireAction != null)
         {
@@ -49,11 +49,11 @@ public class PhotoButton : MonoBehaviour, CalterelTouch.ITouchAreaObserver
         }
     }
 
-    public void OnTouchEnter(CalterelTouch.TouchArea touchArea, CalterelTouch.Touch touch) {}
+    public void OnTouchEnter(SagoTouch.TouchArea touchArea, SagoTouch.Touch touch) {}
 
-    public void OnTouchExit(CalterelTouch.TouchArea touchArea, CalterelTouch.Touch touch) {}
+    public void OnTouchExit(SagoTouch.TouchArea touchArea, SagoTouch.Touch touch) {}
     
-    public void OnTouchUp(CalterelTouch.TouchArea touchArea, CalterelTouch.Touch touch) { }
+    public void OnTouchUp(SagoTouch.TouchArea touchArea, SagoTouch.Touch touch) { }
 }
 
 }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using CalterelPhoto;
+using SagoPhoto;
 
 namespace JaltaRen.Dress
 {

@@ -92,7 +92,7 @@ public class PhotoFlash : MonoBehaviour
         // A FadeDuration of 0 makes the division infinite, t clamps to 1 and the fade ends at
         // once.
         float t = Mathf.Clamp01((Time.time - FadeStartTime) / FadeDuration);
-        Alpha = CalterelEasing.Sine.EaseInOut(1f, 0f, t);
+        Alpha = SagoEasing.Sine.EaseInOut(1f, 0f, t);
         if (t == 1f)
         {
             // Init switches the object off, so Update stops once the fade is done.

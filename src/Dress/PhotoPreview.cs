@@ -7,14 +7,14 @@ namespace JaltaRen.Dress
 /// <summary>
 /// Slides the fresh photo in at the origin; a touch wipes it back out to the spot recorded by Init.
 /// </summary>
-public class PhotoPreview : MonoBehaviour, CalterelTouch.ITouchAreaObserver
+public class PhotoPreview : MonoBehaviour, SagoTouch.ITouchAreaObserver
 {
     public Action<PhotoPreview> PreviewPhotoFinished;
     
     [Range(0, 2)] [SerializeField] public float WipeDuration;
 
     private PhotoPreviewImage m_Image;
-    private CalterelTouch.TouchArea m_TouchArea;
+    private SagoTouch.TouchArea m_TouchArea;
     private Transform m_Transform;
 
     public Transform Transform
@@ -42,9 +42,9 @@ public class PhotoPreview : MonoBehaviour, CalterelTouch.ITouchAreaObserver
         Image.SetTexture(texture);
     }
 
-    public void OnTouchCancelled(CalterelTouch.TouchArea touchArea, CalterelTouch.Touch touch){}
+    public void OnTouchCancelled(SagoTouch.TouchArea touchArea, SagoTouch.Touch touch){}
 
-    public void OnTouchDown(CalterelTouch.TouchArea touchArea, CalterelTouch.Touch touch)
+    public void OnTouchDown(SagoTouch.TouchArea touchArea, SagoTouch.Touch touch)
     {
         // Only the first touch starts the wipe; touches during it are ignored.
         if (!IsWipeEnabled)
@@ -55,11 +55,11 @@ public class PhotoPreview : MonoBehaviour, CalterelTouch.ITouchAreaObserver
         }
     }
 
-    public void OnTouchEnter(CalterelTouch.TouchArea touchArea, CalterelTouch.Touch touch) { }
+    public void OnTouchEnter(SagoTouch.TouchArea touchArea, SagoTouch.Touch touch) { }
     
-    public void OnTouchExit(CalterelTouch.TouchArea touchArea, CalterelTouch.Touch touch) { }
+    public void OnTouchExit(SagoTouch.TouchArea touchArea, SagoTouch.Touch touch) { }
     
-    public void OnTouchUp(CalterelTouch.TouchArea touchArea, CalterelTouch.Touch touch) { }
+    public void OnTouchUp(SagoTouch.TouchArea touchArea, SagoTouch.Touch touch) { }
 
     private PhotoPreviewImage Image
     {
@@ -92,11 +92,11 @@ public class PhotoPreview : MonoBehaviour, CalterelTouch.ITouchAreaObserver
         get { return Vector2.zero; }
     }
 
-    private CalterelTouch.TouchArea TouchArea
+    private SagoTouch.TouchArea TouchArea
     {
         get
         {
-            m_TouchArea = m_TouchArea ?? GetComponent<CalterelTouch.TouchArea>();
+            m_TouchArea = m_TouchArea ?? GetComponent<SagoTouch.TouchArea>();
             return m_TouchArea;
         }
     }
@@ -114,7 +114,7 @@ public class PhotoPreview : MonoBehaviour, CalterelTouch.ITouchAreaObserver
         {
             float t = Mathf.Clamp01((Time.time - WipeStartTime) / WipeDuration);
             // A Back ease overshoots, so the photo can pass slightly beyond either end.
-            Position = (Vector2) CalterelEasing.Back.EaseInOut(RevealPosition, WipePosition, t);
+            Position = (Vector2) SagoEasing.Back.EaseInOut(RevealPosition, WipePosition, t);
 
             if (t == 1f)
             {

@@ -1,5 +1,4 @@
 using System.Collections;
-using Utils;
 using UnityEngine;
 
 namespace JaltaRen.Dress

@@ -35,7 +35,7 @@ namespace JaltaRen.Food
             get 
             {
                 // Mouth opens only while wanting food and at Low mood or at Positive and above.
-                return Puppet.FaceBehaviour.name == "WantFood" && (Puppet.Mood >= MoodKey.Positive || Puppet.Mood == MoodKey.Low);
+                return Puppet.FaceBehaviour.name == "WantFood" && (Puppet.Mood >= MoodKey.High || Puppet.Mood == MoodKey.Low);
             }
         }
 

@@ -1,0 +1,8 @@
+namespace JaltaRen.Tests
+{
+	public class PlaceholderTest
+	{
+		[Xunit.Fact]
+		public void Runs() { }
+	}
+}
