@@ -108,9 +108,9 @@ namespace JaltaRen
 			
 			float distance = Vector2.Distance(P1.CurrentPosition, P2.CurrentPosition);
 			
-			// A tearable link stretched past TearDistance detaches from both masses and is not
-			// solved again.
-			if(Tearable && distance > TearDistance)
+			// A tearable link stretched TearDistance past its resting length detaches from both
+			// masses and is not solved again.
+			if(Tearable && distance > RestingDistance + TearDistance)
 			{
 				P1.RemoveLink(this);
 				P2.RemoveLink(this);

@@ -100,11 +100,11 @@ namespace JaltaRen
 			//run the constraint solver for a number of iterations  
 			for(int j = 0; j < ConstraintAccuracy; j ++)
 			{
-				// Links are reset before each mass solves them, so repeated iterations refine the
-				// constraints instead of being skipped.
+				// All links are reset before any mass solves them, so each link is relaxed once per pass.
+				for(int i = 0; i < PointMasses.Count; i ++)
+					PointMasses[i].ResetLinks();
 				for(int i = 0; i < PointMasses.Count; i ++)
 				{
-					PointMasses[i].ResetLinks();
 					PointMasses[i].SolveConstraints();
 				}
 			}
@@ -134,7 +134,7 @@ namespace JaltaRen
 			}
 			
 			SagoPointMass pm = pmgo.GetComponent<SagoPointMass>();
-			
+			PointMasses.Add(pm);
 			return pm;
 		}
 

@@ -151,8 +151,7 @@ namespace JaltaRen.Audio
         protected virtual float CalcVolume(SagoMesh.MeshAnimator animator)
         {
             // Returns 0.75 while visible. Off screen, the volume drops linearly with the gap
-            // beyond the screen edge and reaches 0 at 0.75 × FadeDistance. Because the clamp comes
-            // before the subtraction, the lowest result is -0.25.
+            // beyond the screen edge and reaches 0 at FadeDistance.
             float                       volume, zdist, dist;
             UnityEngine.Vector3         bl, tr;
             UnityEngine.Bounds          animBounds;
@@ -194,9 +193,8 @@ namespace JaltaRen.Audio
                     }
                 }
             
-                // With FadeDistance 2: a gap of 1 gives 0.75 - 0.5 = 0.25, and a gap of 1.5 gives
-                // 0.
-                volume = 0.75f - UnityEngine.Mathf.Clamp01(dist / FadeDistance);
+                // With FadeDistance 2: a gap of 1 gives 0.375, and a gap of 2 or more gives 0.
+                volume = 0.75f * (1f - UnityEngine.Mathf.Clamp01(dist / FadeDistance));
             }
             
             return volume;

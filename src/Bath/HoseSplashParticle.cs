@@ -17,6 +17,7 @@ namespace JaltaRen.Bath
 		protected override void Init ()
 		{
 			base.Init();
+			Velocity = Vector2.zero;
 			ShouldRepool = false;
 			TargetScale = BaseScale;
 			BaseScale = 0f;

@@ -51,11 +51,11 @@ namespace JaltaRen.Bath
 
 		private void UpdateTriggerValue()
 		{
-			// The trigger eases toward 1 while held and toward 0 when let go, at 10% a frame, so
-			// spray starts and stops gradually.
+			// The trigger eases toward 1 while held and toward 0 when let go, at TriggerResponse a
+			// frame, so spray starts and stops gradually.
 			float target = Nozzle.IsGrabbed ? 1 : 0;
 			float remaining = target - TriggerValue;
-			float response = 0.1f;
+			float response = TriggerResponse;
 			TriggerValue += response * remaining;
 		}
 

@@ -72,6 +72,7 @@ namespace JaltaRen.Diaper {
 			DiaperAnimator.Stop();
 			DiaperAnimator.gameObject.transform.localScale = Vector3.one;
 			DiaperAnimator.gameObject.SetActive(true);
+			DiaperStretchMesh.gameObject.SetActive(true);
 
 			PulledDiaperOff = false;
 			DirtyDiaperOnPuppet = true;

@@ -129,6 +129,7 @@ namespace JaltaRen.Dress
             PhotoController.OnPhotoPress = new System.Action<PhotoController>(GetBabyReaction);
             PhotoController.OnPhotoFinish = new System.Action<PhotoController>(RemoveBabyReaction);
             PhotoPreview.PreviewPhotoFinished = new System.Action<PhotoPreview>(PreviewPhotoFinished);
+            GetComponentInChildren<BackgroundController>().AddHandler(OnElementDemandAttention);
         }
 
         public bool OnTouchBegan(Touch touch)

@@ -40,7 +40,7 @@ public class PhotoController : MonoBehaviour
         {
             if (!m_Button)
             {
-                m_Button = GetComponentInChildren<PhotoButton>();
+                m_Button = GetComponentInChildren<PhotoButton>(true);
             }
             return m_Button;
         }

@@ -208,6 +208,7 @@ namespace JaltaRen.Drink
                 SetMood    (bottle.Appeal);
                 SetTarget  (bottle);
                 SetBodyBehaviourByItem(bottle);
+                NewBottleHasBeenTargeted = true;
             }
         }
 
@@ -444,8 +445,7 @@ namespace JaltaRen.Drink
 
         private bool IsTooSoonForExpressionChange
         {
-            // Only applies once NewBottleHasBeenTargeted is set, and nothing in this class sets it
-            // to true.
+            // Only applies once a bottle has been picked up (NewBottleHasBeenTargeted).
             get { return Puppet.FaceExpression.TimeSinceEnabled < MinExpressionDuration && NewBottleHasBeenTargeted; }
         }
 

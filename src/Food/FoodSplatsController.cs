@@ -210,15 +210,14 @@ namespace JaltaRen.Food
 
         private IEnumerator ScaleOverTimeAsync(Transform transform) 
         {
-            // Starts at 1.75 times the splat size and subtracts up to 1 over 0.4 s; e.g. 0.5 gives
-            // 0.875 to about -0.125.
+            // Starts at 1.75 times the splat size and subtracts up to 1 over 0.4 s, stopping at 0.
             float startScale = transform.localScale.x * 1.75f;
             float scaleTime = 0.4f;
             float timer = Mathf.Epsilon;
 
             while (timer <= scaleTime) 
             {
-                transform.localScale = Vector3.one * (startScale - timer / scaleTime);
+                transform.localScale = Vector3.one * Mathf.Max(0f, startScale - timer / scaleTime);
                 timer += Time.deltaTime;
 
                 yield return null;

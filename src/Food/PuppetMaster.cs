@@ -338,6 +338,7 @@ namespace JaltaRen.Food
                     if (MoodDecreaseTimer <= 0f) 
                     {
                         Puppet.SetFaceBehaviour("OnNeglect");
+                        Puppet.ApplyMoodChange(MoodChange.StepDown);
                         MoodDecreaseTimer = MoodChangeTime;
                         int rand = Random.Range(0, 10);
                         

@@ -368,10 +368,9 @@ namespace JaltaRen.World
 
                 // Unlike the touch angle, this one is measured from local up (Atan2(x, y)).
                 float angleNew = Mathf.Rad2Deg*Mathf.Atan2(local.x, local.y);
-                // eulerAngles.z ranges over 0–360, so the difference can be large. Clamping to ±45
-                // caps each bump's kick at 45 degrees per second.
-                float angleOff = Mathf.Clamp(Transform.eulerAngles.z
-                                           - angleNew, -45f, 45f);
+                // Clamping to ±45 caps each bump's kick at 45 degrees per second.
+                float angleOff = Mathf.Clamp(Mathf.DeltaAngle(angleNew,
+                                           Transform.eulerAngles.z), -45f, 45f);
 
                 AngularVelocity += angleOff;
             }

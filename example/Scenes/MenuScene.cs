@@ -1,0 +1,51 @@
+using System;
+using UnityEngine;
+using JaltaRen.BabyPuppet;
+using JaltaRen.Menu;
+using SagoApp;
+using SagoAudio;
+using SagoMesh;
+using SagoTouch;
+
+namespace JaltaRen.Example {
+	// The second baby picker (gaps/B section 8): four buttons pop in one by one; the first one
+	// pressed picks the baby and leads to World.
+	public static class MenuScene {
+		public static void Build() {
+			var menu = new GameObject("Menu");
+			menu.AddComponent<MenuSceneController>().NextScene = new SagoCore.Scenes.SceneReference("JaltaRen/_Scenes_/World.unity");
+			Art.Camera(menu.transform);
+			var sound = Art.Child(menu.transform, "MenuSound");
+			sound.AddComponent<MenuSoundController>();
+			var set = Art.Child(sound.transform, "AudioSet").AddComponent<AudioSet>();
+			foreach (string name in new[] { "ButtonIn", "Selected" }) set.Entries.Add(new AudioSetEntry { Name = name, Clip = Art.Clip(name) });
+			var names = (BabyName[])Enum.GetValues(typeof(BabyName));
+			for (int i = 0; i < names.Length; i++) Button(menu.transform, names[i], -3.75f + 2.5f * i);
+		}
+
+		static void Button(Transform parent, BabyName name, float x) {
+			var button = Art.Child(parent, "Button_" + name, x, 0);
+			button.AddComponent<MenuButton>().BabyName = name;
+			button.AddComponent<BounceScaleBehaviour>();
+			button.AddComponent<MeshAnimatorMultiplexer>();
+			Animator(button.transform, name + " Idle", "Idle", 24, true);
+			Animator(button.transform, name + " Selected", "Selected", 12, false).gameObject.SetActive(false);
+			Art.Quad(button, "Button_" + name, 2, 2);
+			button.AddComponent<TouchArea>();
+		}
+
+		static MeshAnimator Animator(Transform parent, string art, string name, int frames, bool loop) {
+			var go = Art.Child(parent, name);
+			Art.Quad(go, art, 2, 2);
+			var animation = ScriptableObject.CreateInstance<MeshAnimation>();
+			animation.name = art;
+			animation.Frames = new MeshAnimationFrame[frames];
+			for (int i = 0; i < frames; i++) animation.Frames[i] = new MeshAnimationFrame();
+			var animator = go.AddComponent<MeshAnimator>();
+			animator.Animation = animation;
+			animator.AutoPlay = loop;
+			animator.IsLooping = loop;
+			return animator;
+		}
+	}
+}

@@ -1,0 +1,6 @@
+namespace JaltaRen.BabyPuppet
+{
+	public class Leg : BodyPart
+	{
+	}
+}

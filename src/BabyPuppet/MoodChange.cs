@@ -1,0 +1,12 @@
+namespace JaltaRen.BabyPuppet
+{
+	public enum MoodChange
+	{
+		StepDown,
+		StepUp,
+		StepRandom,
+		PolarRandom,
+		Random,
+		Flip,
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace JaltaRen.Dress
+{
+	[System.Serializable]
+	public class MeshTheme
+	{
+		public Seasons Season;
+		public Mesh Mesh;
+	}
+}

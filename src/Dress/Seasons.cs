@@ -1,0 +1,10 @@
+namespace JaltaRen.Dress
+{
+	public enum Seasons
+	{
+		Normal,
+		Halloween,
+		Easter,
+		Holiday,
+	}
+}

@@ -1,0 +1,7 @@
+namespace JaltaRen.Utils
+{
+    public interface IRigidbodyDragMass2D
+    {
+        float GetDragMass2D();
+    }
+}

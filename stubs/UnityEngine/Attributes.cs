@@ -1,0 +1,33 @@
+// Stand-in for Unity's script attributes: inspector hints the stand-in ignores, SerializeField (read by Instantiate), RequireComponent.
+using System;
+
+namespace UnityEngine {
+    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+    [AttributeUsage(AttributeTargets.Field, Inherited = true)] public abstract class PropertyAttribute : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
+    public class HeaderAttribute : PropertyAttribute {
+        public readonly string header;
+        public HeaderAttribute(string header) { this.header = header; }
+    }
+    public class TooltipAttribute : PropertyAttribute {
+        public readonly string tooltip;
+        public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
+    }
+    public sealed class RangeAttribute : PropertyAttribute {
+        public readonly float min, max;
+        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+    }
+
+    [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
+    public sealed class ContextMenu : Attribute {
+        public ContextMenu(string itemName) { }
+    }
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class RequireComponent : Attribute {
+        public Type m_Type0;
+        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+    }
+    public sealed class ExecuteInEditMode : Attribute { }
+}

@@ -1,0 +1,92 @@
+// Stand-in for Unity's Physics2D queries and step, and the LayerMask struct (built-in layer names only).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine {
+    public static class Physics2D {
+        public const int DefaultRaycastLayers = ~(1 << 2);
+        public static Vector2 gravity { get; set; } = new Vector2(0, -9.81f);
+
+        static HashSet<(Collider2D, Collider2D)> s_Touching = new HashSet<(Collider2D, Collider2D)>();
+
+        static List<Collider2D> Colliders(int layerMask) {
+            var list = new List<Collider2D>();
+            foreach (var c in Object.FindObjectsOfType<Collider2D>())
+                if (c && c.isActiveAndEnabled && ((1 << c.gameObject.layer) & layerMask) != 0) list.Add(c);
+            return list;
+        }
+
+        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers) {
+            foreach (var c in Colliders(layerMask)) if (c.ContainsPoint(point)) return c;
+            return null;
+        }
+
+        public static Collider2D[] OverlapAreaAll(Vector2 pointA, Vector2 pointB, int layerMask = DefaultRaycastLayers) {
+            Vector2 min = Vector2.Min(pointA, pointB), max = Vector2.Max(pointA, pointB);
+            var hits = new List<Collider2D>();
+            foreach (var c in Colliders(layerMask)) {
+                Vector2 cmin, cmax;
+                if (c.GetWorldRect(out cmin, out cmax) && cmin.x <= max.x && cmax.x >= min.x && cmin.y <= max.y && cmax.y >= min.y) hits.Add(c);
+            }
+            return hits.ToArray();
+        }
+
+        internal static void Simulate(float dt) {
+            foreach (var body in Object.FindObjectsOfType<Rigidbody2D>()) if (body) body.Step(dt);
+
+            var cs = Colliders(~0);
+            var rects = new (bool, Vector2, Vector2)[cs.Count];
+            for (int i = 0; i < cs.Count; i++) { Vector2 a, b; bool ok = cs[i].GetWorldRect(out a, out b); rects[i] = (ok, a, b); }
+            var now = new HashSet<(Collider2D, Collider2D)>();
+            var enters = new List<(Collider2D, Collider2D)>();
+            for (int i = 0; i < cs.Count; i++) {
+                for (int j = i + 1; j < cs.Count; j++) {
+                    Collider2D a = cs[i], b = cs[j];
+                    if (!a.isTrigger && !b.isTrigger) continue;
+                    if (!rects[i].Item1 || !rects[j].Item1) continue;
+                    if (rects[i].Item2.x > rects[j].Item3.x || rects[i].Item3.x < rects[j].Item2.x
+                        || rects[i].Item2.y > rects[j].Item3.y || rects[i].Item3.y < rects[j].Item2.y) continue;
+                    Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    if (!ra && !rb || ra && ra == rb) continue;
+                    now.Add((a, b));
+                    if (!s_Touching.Contains((a, b)) && !s_Touching.Contains((b, a))) enters.Add((a, b));
+                }
+            }
+            s_Touching = now;
+            foreach (var (a, b) in enters) {
+                SendTrigger(a, b);
+                SendTrigger(b, a);
+            }
+        }
+
+        static void SendTrigger(Collider2D self, Collider2D other) {
+            if (!self || !other) return;
+            var targets = new List<GameObject> { self.gameObject };
+            var body = self.attachedRigidbody;
+            if (body && body.gameObject != self.gameObject) targets.Add(body.gameObject);
+            foreach (var go in targets)
+                foreach (var mb in go.GetComponents<MonoBehaviour>())
+                    if (mb && mb.m_Awoken) Lifecycle.Send(mb, "OnTriggerEnter2D", other, 1);
+        }
+    }
+
+    public struct LayerMask {
+        static readonly string[] s_Names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
+        int m_Mask;
+
+        public int value { get { return m_Mask; } set { m_Mask = value; } }
+        public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
+        public static implicit operator LayerMask(int intVal) { return new LayerMask { m_Mask = intVal }; }
+
+        public static string LayerToName(int layer) { return layer >= 0 && layer < s_Names.Length ? s_Names[layer] : ""; }
+        public static int NameToLayer(string layerName) {
+            if (string.IsNullOrEmpty(layerName)) return -1;
+            return Array.IndexOf(s_Names, layerName);
+        }
+        public static int GetMask(params string[] layerNames) {
+            int mask = 0;
+            foreach (var n in layerNames) { int l = NameToLayer(n); if (l != -1) mask |= 1 << l; }
+            return mask;
+        }
+    }
+}

@@ -1,8 +1,0 @@
-namespace JaltaRen.Tests
-{
-	public class PlaceholderTest
-	{
-		[Xunit.Fact]
-		public void Runs() { }
-	}
-}
