@@ -17,6 +17,8 @@ namespace JaltaRen.Example {
 		static int s_MoveLeft;
 
 		public static void Start(string scene, IDictionary<string, string> prefs = null) {
+			// The app closing: the content's singletons go with it, so that nothing outlives the reset.
+			if (SagoApp.Project.ProjectNavigator.Instance) SagoApp.Project.ProjectNavigator.Instance.DeactivateContent();
 			Host.Reset();
 			s_Finger = null;
 			s_MoveLeft = 0;
@@ -34,7 +36,7 @@ namespace JaltaRen.Example {
 				go.AddComponent(shell);
 				Object.DontDestroyOnLoad(go);
 			}
-			// ContentInfo: once src/ContentInfo.cs compiles, the ProjectNavigator activates JaltaRen.ContentInfo here.
+			SagoApp.Project.ProjectNavigator.Instance.ActivateContent(ScriptableObject.CreateInstance<ContentInfo>());
 			Load(scene);
 		}
 
@@ -92,7 +94,10 @@ namespace JaltaRen.Example {
 		// The hierarchy under the named object (or the whole scene): one line per object and per component.
 		public static string Dump(string name = null) {
 			var sb = new StringBuilder();
-			foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects()) {
+			var roots = new List<GameObject>(SceneManager.GetActiveScene().GetRootGameObjects());
+			// A named object may also be one kept across scenes (DontDestroyOnLoad).
+			if (name != null) foreach (Transform t in Object.FindObjectsOfType<Transform>()) if (!t.parent) roots.Add(t.gameObject);
+			foreach (GameObject root in roots) {
 				Transform t = name == null ? root.transform : Find(root.transform, name);
 				if (t) DumpObject(sb, t, "");
 				if (t && name != null) break;
@@ -100,8 +105,10 @@ namespace JaltaRen.Example {
 			return sb.Length == 0 ? "no object: " + name : sb.ToString().TrimEnd('\n');
 		}
 
+		// NAME is an object's name or a path below one (Button_Jack/Selected).
 		static Transform Find(Transform t, string name) {
 			if (t.name == name) return t;
+			if (t.Find(name)) return t.Find(name);
 			for (int i = 0; i < t.childCount; i++) {
 				Transform found = Find(t.GetChild(i), name);
 				if (found) return found;

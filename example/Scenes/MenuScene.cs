@@ -29,7 +29,7 @@ namespace JaltaRen.Example {
 			button.AddComponent<BounceScaleBehaviour>();
 			button.AddComponent<MeshAnimatorMultiplexer>();
 			Animator(button.transform, name + " Idle", "Idle", 24, true);
-			Animator(button.transform, name + " Selected", "Selected", 12, false).gameObject.SetActive(false);
+			Animator(button.transform, name + " Selected", "Selected", 30, false).gameObject.SetActive(false);
 			Art.Quad(button, "Button_" + name, 2, 2);
 			button.AddComponent<TouchArea>();
 		}

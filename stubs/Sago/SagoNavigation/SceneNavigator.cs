@@ -48,10 +48,10 @@ namespace SagoNavigation {
 		private IEnumerator Navigate(SceneReference scene, SceneTransition transitionOut, SceneTransition transitionIn) {
 			m_IsNavigating = true;
 			var from = CurrentSceneController;
-			if (transitionOut != null && transitionOut.Duration > 0f) yield return new WaitForSeconds(transitionOut.Duration);
-			Broadcast(c => c.OnSceneDidTransitionOut(from, transitionOut));
 			string name = System.IO.Path.GetFileNameWithoutExtension(scene.Path);
 			Host.Print("scene: " + SceneManager.GetActiveScene().name + " -> " + name);
+			if (transitionOut != null && transitionOut.Duration > 0f) yield return new WaitForSeconds(transitionOut.Duration);
+			Broadcast(c => c.OnSceneDidTransitionOut(from, transitionOut));
 			SceneManager.LoadScene(name);
 			m_CurrentSceneController = null;
 			var to = m_IntroducedSceneController = CurrentSceneController;
