@@ -1,0 +1,6 @@
+namespace JaltaRen.Dance {
+	public interface IDanceItemObserver {
+		void OnTriggerItem(DanceItem item);
+		void OnDiscardItem(DanceItem item);
+	}
+}
