@@ -2,53 +2,14 @@ using UnityEngine;
 
 namespace JaltaRen.BabyPuppet
 {
-	/// <summary>
-	/// A body behaviour: a child GameObject of the BodyBehaviourController, active only while it is
-	/// the active behaviour. With a Duration above 0 it ends by itself and NextBehaviour follows.
-	/// </summary>
-	public class BodyBehaviour : MonoBehaviour
+	public class BodyBehaviour : PuppetBehaviour
 	{
-		[SerializeField] public float Duration;
-		[SerializeField] public string NextBehaviour = "Idle";
-
-		private Puppet m_Puppet;
-		private float m_EnabledTime;
-
-		public Puppet Puppet {
-			get {
-				if (!m_Puppet) m_Puppet = GetComponentInParent<Puppet>();
-				return m_Puppet;
-			}
-		}
-
-		public float TimeSinceEnabled {
-			get { return Time.time - m_EnabledTime; }
-		}
-
-		public virtual void OnActivate()
-		{
-			m_EnabledTime = Time.time;
-		}
-
-		public virtual void OnDeactivate()
-		{
-		}
-
-		public virtual void ApplyUpdate()
-		{
-		}
-
 		protected void PullPart(BodyPartKey key, Vector2 point, float strength)
 		{
 			BodyPart part;
 			if (Puppet.BodyPartsByKey.TryGetValue(key, out part) && Puppet.PullBodyPartController) {
 				Puppet.PullBodyPartController.PullPartTowardPoint(part, point, strength);
 			}
-		}
-
-		private void OnEnable()
-		{
-			m_EnabledTime = Time.time;
 		}
 	}
 }

@@ -3,26 +3,13 @@ using UnityEngine;
 namespace JaltaRen.BabyPuppet
 {
 	/// <summary>
-	/// A face behaviour: a child GameObject of the FaceBehaviourController holding its FaceExpression
-	/// components (one, or one per mood). It shows the expression for Puppet.Mood when activated and
-	/// whenever the mood changes. With a Duration above 0 it ends by itself and NextBehaviour follows.
+	/// A face behaviour holds its FaceExpression components (one, or one per mood). It shows the
+	/// expression for Puppet.Mood when activated and whenever the mood changes.
 	/// </summary>
-	public class FaceBehaviour : MonoBehaviour
+	public class FaceBehaviour : PuppetBehaviour
 	{
-		[SerializeField] public float Duration;
-		[SerializeField] public string NextBehaviour = "Idle";
-
-		private Puppet m_Puppet;
 		private FaceExpression[] m_Expressions;
 		private FaceExpression m_Shown;
-		private float m_EnabledTime;
-
-		public Puppet Puppet {
-			get {
-				if (!m_Puppet) m_Puppet = GetComponentInParent<Puppet>();
-				return m_Puppet;
-			}
-		}
 
 		public Face Face {
 			get { return Puppet.Face; }
@@ -30,10 +17,6 @@ namespace JaltaRen.BabyPuppet
 
 		public Torso Torso {
 			get { return Puppet.Torso; }
-		}
-
-		public float TimeSinceEnabled {
-			get { return Time.time - m_EnabledTime; }
 		}
 
 		public FaceExpression[] Expressions {
@@ -58,17 +41,13 @@ namespace JaltaRen.BabyPuppet
 			get { return (Puppet.Target ? (Vector2)Puppet.Target.position : Face.Position) + TargetPointOffset; }
 		}
 
-		public virtual void OnActivate()
+		public override void OnActivate()
 		{
-			m_EnabledTime = Time.time;
+			base.OnActivate();
 			ShowExpression();
 		}
 
-		public virtual void OnDeactivate()
-		{
-		}
-
-		public virtual void ApplyUpdate()
+		public override void ApplyUpdate()
 		{
 			if (Expression != m_Shown) ShowExpression();
 		}
@@ -84,11 +63,6 @@ namespace JaltaRen.BabyPuppet
 				Face.Expression = m_Shown;
 				m_Shown.Show(true);
 			}
-		}
-
-		private void OnEnable()
-		{
-			m_EnabledTime = Time.time;
 		}
 	}
 }
