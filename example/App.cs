@@ -36,7 +36,7 @@ namespace JaltaRen.Example {
 				go.AddComponent(shell);
 				Object.DontDestroyOnLoad(go);
 			}
-			SagoApp.Project.ProjectNavigator.Instance.ActivateContent(ScriptableObject.CreateInstance<ContentInfo>());
+			SagoApp.Project.ProjectNavigator.Instance.ActivateContent(Resources.Load<ContentInfo>("JaltaRen/ContentInfo"));
 			Load(scene);
 		}
 

@@ -102,7 +102,9 @@ namespace JaltaRen
 			{
 				// All links are reset before any mass solves them, so each link is relaxed once per pass.
 				for(int i = 0; i < PointMasses.Count; i ++)
+				{
 					PointMasses[i].ResetLinks();
+				}
 				for(int i = 0; i < PointMasses.Count; i ++)
 				{
 					PointMasses[i].SolveConstraints();

@@ -3,9 +3,7 @@ using UnityEngine;
 
 namespace JaltaRen
 {
-	/// <summary>
-	/// Verlet point mass stepped by its SagoPhysics; its links pull it in SolveConstraints.
-	/// </summary>
+	// Verlet point mass stepped by its SagoPhysics; its links pull it in SolveConstraints.
 	public class SagoPointMass : MonoBehaviour
 	{
 		public float Mass = 1;

@@ -62,6 +62,7 @@ namespace JaltaRen.Example {
 			var outfit = root.AddComponent<DressOutfitApplier>();
 			outfit.BabyName = name;
 			outfit.IsTouchEnabled = false;
+			DressScene.Sockets(root.transform);
 		}
 
 		static void Photo(Transform parent) {

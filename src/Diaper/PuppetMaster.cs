@@ -3,10 +3,8 @@ using UnityEngine;
 
 namespace JaltaRen.Diaper
 {
-    /// <summary>
-    /// Drives the puppet's face, body, target and mood in the diaper scene; each event shows the
-    /// face behaviour of its own name (a poke shows "OnPoke", a target "Interested").
-    /// </summary>
+    // Drives the puppet's face, body, target and mood in the diaper scene; each event shows the
+    // face behaviour of its own name (a poke shows "OnPoke", a target "Interested").
     public class PuppetMaster : MonoBehaviour
     {
         private Puppet m_Puppet;
@@ -20,9 +18,7 @@ namespace JaltaRen.Diaper
             }
         }
 
-        /// <summary>
-        /// False while the diaper fills: pokes, targets and tissues then leave the face alone.
-        /// </summary>
+        // False while the diaper fills: pokes, targets and tissues then leave the face alone.
         public bool CanBeDistracted { get; set; }
 
         public string CurrentFace()

@@ -2,11 +2,9 @@ using UnityEngine;
 
 namespace JaltaRen.Diaper
 {
-    /// <summary>
-    /// The stain under the diaper: made at fill time, wipeable once the diaper is off; a tissue
-    /// rubbing within WipeRadius shrinks it by the distance it moves, and when it is gone the scene
-    /// hears CleanedUpStain once.
-    /// </summary>
+    // The stain under the diaper: made at fill time, wipeable once the diaper is off; a tissue
+    // rubbing within WipeRadius shrinks it by the distance it moves, and when it is gone the scene
+    // hears CleanedUpStain once.
     public class StainController : MonoBehaviour
     {
         [SerializeField]
@@ -34,9 +32,7 @@ namespace JaltaRen.Diaper
             IsReadyToClean = true ;
         }
 
-        /// <summary>
-        /// Called each frame by a held tissue with its speed (distance per frame).
-        /// </summary>
+        // Called each frame by a held tissue with its speed (distance per frame).
         public void Wipe( Vector2 position, float speed )
         {
             if( !IsReadyToClean || Vector2.Distance( position, Stain.position ) > WipeRadius )

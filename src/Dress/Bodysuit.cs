@@ -94,7 +94,7 @@ namespace JaltaRen.Dress
         {
             get
             {
-                m_Prop = m_Prop ?? GetComponentInChildren<BodysuitProp>();
+                m_Prop = m_Prop ?? GetComponentInChildren<BodysuitProp>(true);
                 return m_Prop;
             }
         }

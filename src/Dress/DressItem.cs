@@ -140,7 +140,7 @@ namespace JaltaRen.Dress
 		{
 			get
 			{
-				if (!m_TouchArea) m_TouchArea = GetComponentInChildren<TouchArea>();
+				if (!m_TouchArea) m_TouchArea = GetComponentInChildren<TouchArea>(true);
 				return m_TouchArea;
 			}
 		}

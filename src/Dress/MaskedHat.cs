@@ -16,12 +16,19 @@ namespace JaltaRen.Dress
             UpdateStencilRef(socket);
         }
 
+        public override void RemoveFromSocket()
+        {
+            base.RemoveFromSocket();
+            MeshRenderer.sharedMaterial = UnmaskedMaterial;
+        }
+
 		private void UpdateStencilRef(DressItemSocket socket) {
 			DressOutfitApplier outfitApplier = socket.GetComponentInParent<DressOutfitApplier>();
 			Head baby = outfitApplier.GetComponentInChildren<Head>();
 			MeshRenderer babyRenderer = baby.GetComponentInChildren<MeshRenderer> ();
 			// Copies the baby head's stencil ref so the hat is masked with that baby's head bit.
 			int maskID = babyRenderer.material.GetInt ("_Ref");
+			MeshRenderer.sharedMaterial = MaskedMaterial;
 			// Write and read masks both use the same value, so the hat tests and writes only that
 			// bit.
 			MeshRenderer.material.SetInt ("_Ref", maskID);

@@ -17,11 +17,11 @@ namespace JaltaRen.Drink {
 
         public void ReplaceBottle(Bottle bottle) {
             if (m_NextBottle == null) m_NextBottle = new RandomArrayIndex(Bottles.Length);
-            bottle.gameObject.SetActive(false);
             Bottle next;
             do {
                 next = Bottles[m_NextBottle.Next];
             } while (next.gameObject.activeSelf);
+            bottle.gameObject.SetActive(false);
             next.gameObject.SetActive(true);
             next.Enter(bottle);
         }

@@ -1,8 +1,6 @@
 namespace JaltaRen.Utils
 {
-    /// <summary>
-    /// Where the drag pulls: the grabbed point (Touch) or the transform's origin (Center).
-    /// </summary>
+    // Where the drag pulls: the grabbed point (Touch) or the transform's origin (Center).
     public enum RigidbodyDragOffsetMode2D
     {
         Touch,

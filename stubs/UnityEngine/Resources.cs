@@ -1,11 +1,11 @@
-// Stand-in for Unity's Resources: loads the assets registered with Host.RegisterAsset, building each once.
+// Stand-in for Unity's Resources: loads the assets registered with Host.RegisterAsset, else a data file (ResourceFiles), building each once.
 using System;
 
 namespace UnityEngine {
     public static class Resources {
         public static Object Load(string path) {
             if (Host.s_AssetCache.TryGetValue(path, out var asset)) return asset;
-            if (!Host.s_AssetBuilders.TryGetValue(path, out var build)) return null;
+            if (!Host.s_AssetBuilders.TryGetValue(path, out var build) && (build = ResourceFiles.Builder(path)) == null) return null;
             Lifecycle.s_AssetBuild++;
             try { asset = build(); } finally { Lifecycle.s_AssetBuild--; }
             return Host.s_AssetCache[path] = asset;

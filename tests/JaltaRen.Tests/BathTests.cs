@@ -82,7 +82,9 @@ namespace JaltaRen.Tests {
 			Drag(Pos(One<HoseNozzle>()), new Vector2(0, 1));
 			Run("wait 0.5");
 			Assert.NotEmpty(All<HoseSprayParticle>());
+			Run("wait 2");
 			Assert.NotEmpty(All<HoseSplashParticle>());
+			Assert.All(All<HoseSplashParticle>(), p => Assert.True(p.Position.y > -1));
 			Run("up", "wait 0.2");
 			Assert.Contains(All<HoseSprayParticle>(), p => p.Velocity.y < 0 && p.Position.y > 0.9f);
 			Run("wait 2");
@@ -208,7 +210,8 @@ namespace JaltaRen.Tests {
 		[Fact]
 		public void J10_EachEventHasItsSound() {
 			Assert.Equal(new[] { "sound: Scrub" }, m_Lines);
-			J5_ToyIsPickedUpDroppedFloatsAndAFlungToyIsReplaced();
+			Drag(Pos(One<BathToy>()), new Vector2(1.5f, 0.5f), new Vector2(6, 0));
+			Run("up", "wait 3");
 			Drag(Pos(One<BathSponge>()), new Vector2(0, -0.5f));
 			Run("up", "wait 1");
 			Drag(Pos(One<HoseNozzle>()), new Vector2(0, 1));

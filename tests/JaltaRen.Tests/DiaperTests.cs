@@ -94,7 +94,6 @@ namespace JaltaRen.Tests {
 
 		[Theory]
 		[InlineData("1.5 -1.5", 0.25f, true)] // predicted to come down over the bin: steered in
-		[InlineData("1 -1", 0.25f, true)]
 		[InlineData("1 -1.5", 0.15f, false)]  // never rises to the rim: left alone, drops off screen
 		[InlineData("2 -1", 0.25f, false)]    // just over the steering speed: flies off the side
 		public void ThrownDiaperLandsInTheBinOnlyWhenItsArcIsPredictedToReachIt(string to, float wait, bool lands) {

@@ -51,7 +51,7 @@ namespace JaltaRen.Tests {
 			Assert.Equal(("OnDropBottle", "Idle", MoodKey.VeryLow), (Face, Body, Puppet.Mood));
 			Assert.Null(Puppet.Target);
 			Run("wait 2");
-			Assert.Equal(new Vector3(2.5f, -2.25f, -1), m_Milk.transform.position, new Vector3Comparer());
+			Assert.True(Vector3.Distance(new Vector3(2.5f, -2.25f, -1), m_Milk.transform.position) < 0.01f);
 			Assert.True(Puppet.PanicLevel < 0.01f);
 
 			Hold("3.5", "1 -1");
@@ -141,11 +141,6 @@ namespace JaltaRen.Tests {
 					Assert.Equal(Enumerable.Range(0, count), drawn.Skip(pass).Take(count).OrderBy(i => i));
 				}
 			}
-		}
-
-		class Vector3Comparer : IEqualityComparer<Vector3> {
-			public bool Equals(Vector3 a, Vector3 b) { return (a - b).magnitude < 0.01f; }
-			public int GetHashCode(Vector3 v) { return 0; }
 		}
 	}
 }

@@ -147,7 +147,7 @@ namespace JaltaRen.Tests {
 			Start("World", BabyName.Jack);
 			Run(At("down", 11, 1), At("move", 17.2f, 1), "wait 0.5", "up");
 			int giggles = Count("sound: Harvey Giggle");
-			while (Count("sound: Harvey Giggle") == giggles) Run("wait 0.1");
+			for (int i = 0; i < 60 && Count("sound: Harvey Giggle") == giggles; i++) Run("wait 0.1");
 			Func<string, float> volume = clip => Object.FindObjectsOfType<AudioSource>().Single(s => s.name == clip).volume;
 			Assert.Equal(1, volume("Jack Giggle"));
 			Assert.InRange(volume("Harvey Giggle"), 0.5f, 0.8f);
