@@ -97,20 +97,25 @@ namespace JaltaRen.Example {
 			var roots = new List<GameObject>(SceneManager.GetActiveScene().GetRootGameObjects());
 			// A named object may also be one kept across scenes (DontDestroyOnLoad).
 			if (name != null) foreach (Transform t in Object.FindObjectsOfType<Transform>()) if (!t.parent) roots.Add(t.gameObject);
-			foreach (GameObject root in roots) {
-				Transform t = name == null ? root.transform : Find(root.transform, name);
-				if (t) DumpObject(sb, t, "");
-				if (t && name != null) break;
+			if (name == null) {
+				foreach (GameObject root in roots) DumpObject(sb, root.transform, "");
+			} else {
+				// Active objects first: each baby's copy of a part has the same name.
+				Transform found = null;
+				foreach (bool active in new[] { true, false }) foreach (GameObject root in roots) if (!found) found = Find(root.transform, name, active);
+				if (found) DumpObject(sb, found, "");
 			}
 			return sb.Length == 0 ? "no object: " + name : sb.ToString().TrimEnd('\n');
 		}
 
 		// NAME is an object's name or a path below one (Button_Jack/Selected).
-		static Transform Find(Transform t, string name) {
+		static Transform Find(Transform t, string name, bool active) {
+			if (active && !t.gameObject.activeInHierarchy) return null;
 			if (t.name == name) return t;
-			if (t.Find(name)) return t.Find(name);
+			Transform child = t.Find(name);
+			if (child && (!active || child.gameObject.activeInHierarchy)) return child;
 			for (int i = 0; i < t.childCount; i++) {
-				Transform found = Find(t.GetChild(i), name);
+				Transform found = Find(t.GetChild(i), name, active);
 				if (found) return found;
 			}
 			return null;

@@ -2,7 +2,6 @@ using UnityEngine;
 using JaltaRen.BabyPuppet;
 using JaltaRen.Bath;
 using JaltaRen.Utils;
-using SagoApp;
 using SagoAudio;
 using SagoTouch;
 
@@ -50,13 +49,9 @@ namespace JaltaRen.Example {
 			behaviour.TimeUntilBored = 6;
 			var sound = Art.Child(scene.transform, "BathSound");
 			sound.AddComponent<BathSoundController>();
-			var set = Art.Child(sound.transform, "AudioSet").AddComponent<AudioSet>();
-			foreach (string name in Sounds) set.Entries.Add(new AudioSetEntry { Name = name, Clip = Art.Clip(name) });
+			var set = Art.Sounds(sound.transform, "AudioSet", Sounds);
 			foreach (string name in new[] { "Scrub", "Hose Spray" }) set.Entries.Add(new AudioSetEntry { Name = name, Clip = Art.Clip(name, 2), Loop = true });
-			var home = Art.Child(scene.transform, "HomeButton", -2.9f, 2.1f);
-			home.AddComponent<HomeButton>();
-			Art.Quad(home, "HomeButton", 0.5f, 0.5f);
-			home.AddComponent<TouchArea>();
+			Art.HomeButton(scene.transform, -2.9f, 2.1f, 0.5f, 0, 0);
 
 			foreach (GameObject baby in Rig.Babies(scene.transform, 0, -1.7f)) Baby(baby);
 			var bubbles = Tub(scene.transform);

@@ -38,7 +38,7 @@ namespace JaltaRen.Example {
 			button.ArmedDuration = 1.75f;
 			button.SpazzGuardDuration = 0.2f;
 			root.AddComponent<SizeInPoints>();
-			Art.Child(root.transform, "AudioSet").AddComponent<AudioSet>().Entries.Add(new AudioSetEntry { Name = "Tap", Clip = Art.Clip("Tap") });
+			Art.Sounds(root.transform, "AudioSet", new[] { "Tap" });
 			var artboard = Art.Child(root.transform, "Artboard").AddComponent<Artboard>();
 			Art.Child(artboard.transform, "Camera", 0, 0, -10).AddComponent<Camera>().orthographic = true;
 			var meshes = Art.Child(artboard.transform, "Meshes");
@@ -138,16 +138,7 @@ namespace JaltaRen.Example {
 		static MeshAnimator Animator(Transform root, string name, float x, float y, int frames, float fps, bool loop) {
 			var go = Art.Child(root, name, x, y);
 			Art.Quad(go, name, 1, 1);
-			var animation = ScriptableObject.CreateInstance<MeshAnimation>();
-			animation.name = name;
-			animation.FramesPerSecond = fps;
-			animation.Frames = new MeshAnimationFrame[frames];
-			for (int i = 0; i < frames; i++) animation.Frames[i] = new MeshAnimationFrame();
-			var animator = go.AddComponent<MeshAnimator>();
-			animator.Animation = animation;
-			animator.AutoPlay = true;
-			animator.IsLooping = loop;
-			return animator;
+			return Art.Animator(go, name, frames, fps, true, loop);
 		}
 
 		static void Localized(Transform root, string name, float y, params SystemLanguage[] languages) {

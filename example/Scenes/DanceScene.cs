@@ -2,8 +2,6 @@ using UnityEngine;
 using JaltaRen.BabyPuppet;
 using JaltaRen.Dance;
 using JaltaRen.Utils;
-using SagoApp;
-using SagoMesh;
 using SagoTouch;
 
 namespace JaltaRen.Example {
@@ -15,10 +13,7 @@ namespace JaltaRen.Example {
 			scene.AddComponent<DanceSceneController>();
 			Transform root = scene.transform;
 			Art.Camera(root);
-			var home = Art.Child(root, "HomeButton", -5.8f, 4.2f, -2);
-			Art.Quad(home, "HomeButton", 0.8f, 0.8f);
-			home.AddComponent<TouchArea>().Priority = 100;
-			home.AddComponent<HomeButton>();
+			Art.HomeButton(root, -5.8f, 4.2f);
 
 			foreach (GameObject baby in Rig.Babies(root, 0, -3.5f)) {
 				var adapter = baby.AddComponent<PoseAdapter>();
@@ -46,13 +41,7 @@ namespace JaltaRen.Example {
 			var pool = Art.Child(controller.transform, "Pool").AddComponent<DanceBubblePool>();
 			var go = Art.Child(pool.transform, "Bubble");
 			Art.Quad(go, "Bubble", 0.3f, 0.3f);
-			var animation = ScriptableObject.CreateInstance<MeshAnimation>();
-			animation.name = "Bubble";
-			animation.FramesPerSecond = 8;
-			animation.Frames = new[] { new MeshAnimationFrame(), new MeshAnimationFrame(), new MeshAnimationFrame(), new MeshAnimationFrame() };
-			var animator = go.AddComponent<MeshAnimator>();
-			animator.Animation = animation;
-			animator.AutoPlay = true;
+			Art.Animator(go, "Bubble", 4, 8, true, true);
 			var bubble = go.AddComponent<DanceBubble>();
 			bubble.Scale = 1;
 			bubble.ScaleDeviation = 0.3f;

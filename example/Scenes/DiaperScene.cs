@@ -1,9 +1,6 @@
 using UnityEngine;
 using JaltaRen.BabyPuppet;
 using JaltaRen.Diaper;
-using SagoApp;
-using SagoAudio;
-using SagoMesh;
 using SagoTouch;
 
 namespace JaltaRen.Example {
@@ -16,14 +13,10 @@ namespace JaltaRen.Example {
 			var controller = new GameObject("DiaperSceneController").AddComponent<DiaperSceneController>();
 			Transform root = controller.transform;
 			Art.Camera(root);
-			var home = Art.Child(root, "HomeButton", -5.8f, 4.2f, -2);
-			Art.Quad(home, "HomeButton", 0.8f, 0.8f);
-			home.AddComponent<TouchArea>().Priority = 100;
-			home.AddComponent<HomeButton>();
+			Art.HomeButton(root, -5.8f, 4.2f);
 
 			var sound = Art.Child(root, "DiaperSound").AddComponent<DiaperSoundController>();
-			var set = Art.Child(sound.transform, "AudioSet").AddComponent<AudioSet>();
-			foreach (string name in Sounds) set.Entries.Add(new AudioSetEntry { Name = name, Clip = Art.Clip(name), Loop = name == "Wipe" });
+			Art.Sounds(sound.transform, "AudioSet", Sounds, "Wipe");
 
 			var stain = Art.Child(root, "Stain", 0, -2.25f, 0.05f).AddComponent<StainController>();
 			stain.SceneController = controller;
@@ -61,24 +54,12 @@ namespace JaltaRen.Example {
 			overlay.DiaperCenter = Art.Child(overlay.transform, "DiaperCenter", 0, 0.1f).transform;
 			var diaper = Art.Child(overlay.transform, "Diaper", 0, 0.1f);
 			Art.Quad(diaper, "Diaper", 0.9f, 0.45f);
-			overlay.DiaperAnimator = Animator(diaper, "Diaper Fill", 12, 12);
-			overlay.ParticleAnimator = Animator(Art.Child(diaper.transform, "Stink"), "Stink Particles", 24, 24);
+			overlay.DiaperAnimator = Art.Animator(diaper, "Diaper Fill", 12, 12, false, false);
+			overlay.ParticleAnimator = Art.Animator(Art.Child(diaper.transform, "Stink"), "Stink Particles", 24, 24, false, false);
 			var stretch = Art.Child(overlay.transform, "DiaperStretch", 0, 0.32f, -0.01f);
 			Art.Quad(stretch, "DiaperStretch", 0.95f, 0.12f);
 			overlay.DiaperStretchMesh = stretch.transform;
 			overlay.gameObject.AddComponent<TouchArea>().Priority = 60;
-		}
-
-		static MeshAnimator Animator(GameObject go, string name, int frames, float fps) {
-			var animation = ScriptableObject.CreateInstance<MeshAnimation>();
-			animation.name = name;
-			animation.FramesPerSecond = fps;
-			animation.Frames = new MeshAnimationFrame[frames];
-			for (int i = 0; i < frames; i++) animation.Frames[i] = new MeshAnimationFrame();
-			var animator = go.AddComponent<MeshAnimator>();
-			animator.Animation = animation;
-			animator.IsLooping = false;
-			return animator;
 		}
 
 		static Trashcan Trashcan(Transform parent, DiaperSceneController controller, float x, float y) {

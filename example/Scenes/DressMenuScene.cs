@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using JaltaRen.BabyPuppet;
 using JaltaRen.Dance;
@@ -14,8 +13,7 @@ namespace JaltaRen.Example {
 		public static void Build() {
 			Art.Camera(null);
 			var scene = new GameObject("DressMenuScene");
-			var sounds = Art.Child(scene.transform, "AudioSet").AddComponent<SagoAudio.AudioSet>();
-			foreach (string name in Sounds) sounds.Entries.Add(new SagoAudio.AudioSetEntry { Name = name, Clip = Art.Clip(name) });
+			Art.Sounds(scene.transform, "AudioSet", Sounds);
 			scene.AddComponent<DressMenuSceneController>();
 			scene.AddComponent<DressSoundController>();
 			scene.AddComponent<ResetAppThemeOnApplicationPause>();
@@ -103,8 +101,8 @@ namespace JaltaRen.Example {
 			var house = Art.Child(background.transform, "House", -4, 1);
 			Art.Quad(house, "House", 4, 3.5f);
 			var swapper = house.AddComponent<MeshSwapperRelativeToAppTheme>();
-			Set(swapper, "MeshFilter", house.GetComponent<MeshFilter>());
-			Set(swapper, "Meshes", new[] {
+			Art.Set(swapper, "MeshFilter", house.GetComponent<MeshFilter>());
+			Art.Set(swapper, "Meshes", new[] {
 				new MeshTheme { Season = Seasons.Halloween, Mesh = Art.Mesh("HouseHalloween", 4, 3.5f) },
 				new MeshTheme { Season = Seasons.Easter, Mesh = Art.Mesh("HouseEaster", 4, 3.5f) },
 				new MeshTheme { Season = Seasons.Holiday, Mesh = Art.Mesh("HouseHoliday", 4, 3.5f) },
@@ -144,11 +142,6 @@ namespace JaltaRen.Example {
 			var go = Art.Child(background.transform, name, x, y);
 			Art.Quad(go, name, 1.5f, 0.6f);
 			return new SeasonObjectPair { Season = season, SeasonObjects = new List<GameObject> { go } };
-		}
-
-		// The inspector's part for the two private serialized fields of MeshSwapperRelativeToAppTheme.
-		static void Set(object target, string field, object value) {
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 		}
 	}
 }

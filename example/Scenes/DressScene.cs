@@ -3,9 +3,6 @@ using JaltaRen.Activity;
 using JaltaRen.BabyPuppet;
 using JaltaRen.Dress;
 using JaltaRen.Utils;
-using SagoApp;
-using SagoAudio;
-using SagoMesh;
 using SagoTouch;
 
 namespace JaltaRen.Example {
@@ -31,12 +28,8 @@ namespace JaltaRen.Example {
 			root.gameObject.AddComponent<DressSoundController>();
 			root.gameObject.AddComponent<ResetAppThemeOnApplicationPause>();
 			Art.Camera(root);
-			var set = Art.Child(root, "AudioSet").AddComponent<AudioSet>();
-			foreach (string name in Sounds) set.Entries.Add(new AudioSetEntry { Name = name, Clip = Art.Clip(name) });
-			var home = Art.Child(root, "HomeButton", -5.8f, 4.2f, -2);
-			Art.Quad(home, "HomeButton", 0.8f, 0.8f);
-			home.AddComponent<TouchArea>().Priority = 100;
-			home.AddComponent<HomeButton>();
+			Art.Sounds(root, "AudioSet", Sounds);
+			Art.HomeButton(root, -5.8f, 4.2f);
 
 			// Scaled up so that the sockets of one baby lie apart by more than the item sizes.
 			var babies = Art.Child(root, "Babies", 0, -4);
@@ -113,10 +106,7 @@ namespace JaltaRen.Example {
 			Transform hats = Element(catalog, "Hats", "Standard", false), witch = Element(catalog, "Hats", "Halloween", true);
 			Item<Hat>(hats, "TopHat", DressItemSocketKey.Head, -4.5f, 3, 0.9f, 0.7f).ShouldHideHair = true;
 			var party = Item<Hat>(hats, "PartyHat", DressItemSocketKey.Head, -4.5f, 3, 0.6f, 0.8f);
-			var animation = ScriptableObject.CreateInstance<MeshAnimation>();
-			animation.name = "PartyHatSpin";
-			animation.Frames = new[] { new MeshAnimationFrame(), new MeshAnimationFrame(), new MeshAnimationFrame() };
-			party.gameObject.AddComponent<MeshAnimator>().Animation = animation;
+			Art.Animator(party.gameObject, "PartyHatSpin", 3, 24, false, true);
 			Item<Hat>(witch, "WitchHat", DressItemSocketKey.Head, -4.5f, 3, 1, 0.9f).ShouldHideHair = true;
 
 			Transform bonnets = Element(catalog, "Bonnets", "Standard", false);

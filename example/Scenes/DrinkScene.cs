@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using JaltaRen.BabyPuppet;
 using JaltaRen.Drink;
-using SagoApp;
 using SagoTouch;
 
 namespace JaltaRen.Example {
@@ -15,10 +13,7 @@ namespace JaltaRen.Example {
 			var controller = new GameObject("DrinkSceneController").AddComponent<DrinkSceneController>();
 			Transform root = controller.transform;
 			Art.Camera(root);
-			var home = Art.Child(root, "HomeButton", -5.8f, 4.2f, -2);
-			Art.Quad(home, "HomeButton", 0.8f, 0.8f);
-			home.AddComponent<TouchArea>().Priority = 100;
-			home.AddComponent<HomeButton>();
+			Art.HomeButton(root, -5.8f, 4.2f);
 			Transform focus = Art.Child(root, "DrinkFocus", 0, -0.55f).transform;
 
 			// The give zone: a circle around the baby's face.
@@ -27,17 +22,17 @@ namespace JaltaRen.Example {
 			zone.offset = new Vector2(0, -0.5f);
 			zone.radius = 0.9f;
 			zone.isTrigger = true;
-			Set(master, "m_DrinkFocus", focus);
-			Set(master, "m_MinExpressionDuration", 0.5f);
-			Set(master, "m_TimeUntilBored", 4f);
-			Set(master, "m_PanicResponse", 0.1f);
-			Set(master, "m_PanicFalloff", 0.25f);
-			Set(master, "m_DrinkAmounts", new List<JaltaRen.Drink.PuppetMaster.DrinkAppealData> {
+			Art.Set(master, "m_DrinkFocus", focus);
+			Art.Set(master, "m_MinExpressionDuration", 0.5f);
+			Art.Set(master, "m_TimeUntilBored", 4f);
+			Art.Set(master, "m_PanicResponse", 0.1f);
+			Art.Set(master, "m_PanicFalloff", 0.25f);
+			Art.Set(master, "m_DrinkAmounts", new List<JaltaRen.Drink.PuppetMaster.DrinkAppealData> {
 				new JaltaRen.Drink.PuppetMaster.DrinkAppealData(MoodKey.VeryHigh, 0.5f, 3),
 				new JaltaRen.Drink.PuppetMaster.DrinkAppealData(MoodKey.High, 0.35f, 2.5f),
 				new JaltaRen.Drink.PuppetMaster.DrinkAppealData(MoodKey.Low, 0.1f, 1),
 				new JaltaRen.Drink.PuppetMaster.DrinkAppealData(MoodKey.VeryLow, 0.05f, 0.5f) });
-			Set(master, "m_CustomPuppetSettings", new List<JaltaRen.Drink.PuppetMaster.CustomPuppetData> {
+			Art.Set(master, "m_CustomPuppetSettings", new List<JaltaRen.Drink.PuppetMaster.CustomPuppetData> {
 				new JaltaRen.Drink.PuppetMaster.CustomPuppetData(BabyName.Robin) { MouthOffset = new Vector2(0, 0.05f) } });
 			controller.PuppetMaster = master;
 			foreach (GameObject baby in Rig.Babies(master.transform, 0, -2)) {
@@ -65,11 +60,6 @@ namespace JaltaRen.Example {
 			Art.Quad(bottle.Milk.gameObject, name + "Milk", 0.3f, 0.7f);
 			go.SetActive(shown);
 			return bottle;
-		}
-
-		// The inspector's part for the PuppetMaster's protected serialized fields.
-		static void Set(object target, string field, object value) {
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 		}
 	}
 }

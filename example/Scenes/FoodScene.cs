@@ -1,8 +1,6 @@
 using UnityEngine;
 using JaltaRen.BabyPuppet;
 using JaltaRen.Food;
-using SagoApp;
-using SagoAudio;
 using SagoTouch;
 
 namespace JaltaRen.Example {
@@ -16,14 +14,10 @@ namespace JaltaRen.Example {
 			var controller = new GameObject("FoodSceneController").AddComponent<FoodSceneController>();
 			Transform root = controller.transform;
 			Art.Camera(root, 3.5f);
-			var home = Art.Child(root, "HomeButton", -4.2f, 3, -2);
-			Art.Quad(home, "HomeButton", 0.7f, 0.7f);
-			home.AddComponent<TouchArea>().Priority = 100;
-			home.AddComponent<HomeButton>();
+			Art.HomeButton(root, -4.2f, 3, 0.7f);
 
 			var sound = Art.Child(root, "FoodSound").AddComponent<FoodSoundController>();
-			var set = Art.Child(sound.transform, "AudioSet").AddComponent<AudioSet>();
-			foreach (string name in Sounds) set.Entries.Add(new AudioSetEntry { Name = name, Clip = Art.Clip(name) });
+			Art.Sounds(sound.transform, "AudioSet", Sounds);
 
 			// Behind the splats' fixed depth (0.113), so they show on the face.
 			var holder = Art.Child(root, "PuppetHolder", 0, 0, 0.2f);

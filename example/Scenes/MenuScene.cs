@@ -3,7 +3,6 @@ using UnityEngine;
 using JaltaRen.BabyPuppet;
 using JaltaRen.Menu;
 using SagoApp;
-using SagoAudio;
 using SagoMesh;
 using SagoTouch;
 
@@ -17,8 +16,7 @@ namespace JaltaRen.Example {
 			Art.Camera(menu.transform);
 			var sound = Art.Child(menu.transform, "MenuSound");
 			sound.AddComponent<MenuSoundController>();
-			var set = Art.Child(sound.transform, "AudioSet").AddComponent<AudioSet>();
-			foreach (string name in new[] { "ButtonIn", "Selected" }) set.Entries.Add(new AudioSetEntry { Name = name, Clip = Art.Clip(name) });
+			Art.Sounds(sound.transform, "AudioSet", new[] { "ButtonIn", "Selected" });
 			var names = (BabyName[])Enum.GetValues(typeof(BabyName));
 			for (int i = 0; i < names.Length; i++) Button(menu.transform, names[i], -3.75f + 2.5f * i);
 		}
@@ -37,15 +35,7 @@ namespace JaltaRen.Example {
 		static MeshAnimator Animator(Transform parent, string art, string name, int frames, bool loop) {
 			var go = Art.Child(parent, name);
 			Art.Quad(go, art, 2, 2);
-			var animation = ScriptableObject.CreateInstance<MeshAnimation>();
-			animation.name = art;
-			animation.Frames = new MeshAnimationFrame[frames];
-			for (int i = 0; i < frames; i++) animation.Frames[i] = new MeshAnimationFrame();
-			var animator = go.AddComponent<MeshAnimator>();
-			animator.Animation = animation;
-			animator.AutoPlay = loop;
-			animator.IsLooping = loop;
-			return animator;
+			return Art.Animator(go, art, frames, 24, loop, loop);
 		}
 	}
 }

@@ -1,14 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using JaltaRen.BabyPuppet;
 using JaltaRen.Utils;
 using JaltaRen.World;
-using SagoApp;
 using SagoAudio;
-using SagoMesh;
-using SagoTouch;
 using Object = UnityEngine.Object;
 
 namespace JaltaRen.Example {
@@ -26,7 +22,7 @@ namespace JaltaRen.Example {
 			foreach (WorldMusic.MusicTrackId id in Enum.GetValues(typeof(WorldMusic.MusicTrackId))) {
 				tracks.Add(new WorldMusic.MusicTrackMapping { TrackId = id, AudioClip = Art.Clip(id + " Music", 30) });
 			}
-			Set(go.AddComponent<WorldMusic>(), "m_MusicTracks", tracks);
+			Art.Set(go.AddComponent<WorldMusic>(), "m_MusicTracks", tracks);
 			return go;
 		}
 
@@ -36,10 +32,7 @@ namespace JaltaRen.Example {
 			var rig = Art.Child(world.transform, "CameraRig", 20, 4);
 			rig.AddComponent<CameraController>();
 			Art.Camera(rig.transform);
-			var home = Art.Child(rig.transform, "HomeButton", -6, 4.4f);
-			home.AddComponent<HomeButton>();
-			Art.Quad(home, "HomeButton", 0.6f, 0.6f);
-			home.AddComponent<TouchArea>();
+			Art.HomeButton(rig.transform, -6, 4.4f, 0.6f, 0, 0);
 
 			var wrap = Art.Child(world.transform, "WrapController");
 			wrap.AddComponent<WrapController>();
@@ -76,14 +69,7 @@ namespace JaltaRen.Example {
 			go.AddComponent<WorldBaby>().BabyName = name;
 			go.AddComponent<BoxCollider2D>().size = new Vector2(1, 2);
 			go.AddComponent<Rigidbody2D>().isKinematic = true;
-			var animation = ScriptableObject.CreateInstance<MeshAnimation>();
-			animation.name = name + " Walk";
-			animation.FramesPerSecond = 4;
-			animation.Frames = new MeshAnimationFrame[16];
-			for (int i = 0; i < animation.Frames.Length; i++) animation.Frames[i] = new MeshAnimationFrame();
-			var animator = go.AddComponent<MeshAnimator>();
-			animator.Animation = animation;
-			animator.AutoPlay = true;
+			Art.Animator(go, name + " Walk", 16, 4, true, true);
 			var audio = ScriptableObject.CreateInstance<AudioAnimation>();
 			audio.name = name + " Giggle";
 			audio.Elements = new[] { new AudioAnimationElement { FrameIndex = 0, AudioClip = Art.Clip(name + " Giggle", 1) } };
@@ -93,7 +79,7 @@ namespace JaltaRen.Example {
 		static void Scenery(Transform parent, string name, float x, float y, float z, bool useZ) {
 			var go = Art.Child(parent, name, x, y, z);
 			Art.Quad(go, name, 4, 2 * y);
-			Set(go.AddComponent<Wrap>(), "m_UseZ", useZ);
+			Art.Set(go.AddComponent<Wrap>(), "m_UseZ", useZ);
 		}
 
 		// Hangs from its pivot; the trigger and the art reach length down.
@@ -108,22 +94,18 @@ namespace JaltaRen.Example {
 			set.Entries.Add(new AudioSetEntry { Name = "Utensil Sound", Clip = Art.Clip(name + " Clink") });
 			var utensil = go.AddComponent<Utensil>();
 			utensil.DepthGroup = group;
-			Set(utensil, "m_Priority", 10);
-			Set(utensil, "m_CenterOfMass", 1f);
-			Set(utensil, "m_Damping", 0.01f);
+			Art.Set(utensil, "m_Priority", 10);
+			Art.Set(utensil, "m_CenterOfMass", 1f);
+			Art.Set(utensil, "m_Damping", 0.01f);
 		}
 
 		static void Region(Transform parent, string name, float left, float right, WorldMusic.MusicTrackId track) {
 			var go = Art.Child(parent, name);
 			var region = go.AddComponent<WorldMusicRegion>();
-			Set(region, "m_LeftEdge", Art.Child(go.transform, "LeftEdge", left).transform);
-			Set(region, "m_RightEdge", Art.Child(go.transform, "RightEdge", right).transform);
-			Set(region, "m_FadeDistance", 6f);
-			Set(region, "m_MusicSettings", new List<WorldMusic.MusicTrackSetting> { new WorldMusic.MusicTrackSetting(track, 1) });
-		}
-
-		static void Set(object target, string field, object value) {
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+			Art.Set(region, "m_LeftEdge", Art.Child(go.transform, "LeftEdge", left).transform);
+			Art.Set(region, "m_RightEdge", Art.Child(go.transform, "RightEdge", right).transform);
+			Art.Set(region, "m_FadeDistance", 6f);
+			Art.Set(region, "m_MusicSettings", new List<WorldMusic.MusicTrackSetting> { new WorldMusic.MusicTrackSetting(track, 1) });
 		}
 	}
 }
