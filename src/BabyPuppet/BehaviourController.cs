@@ -7,7 +7,7 @@ namespace JaltaRen.BabyPuppet
 	/// <summary>
 	/// Keeps one of its child behaviours active (by GameObject name or by type); "Idle" after
 	/// Init. Setting the active one again restarts it. A timed one ends by itself: the puppet's
-	/// observers hear of its completion and its NextBehaviour follows.
+	/// observers hear of its completion and "Idle" follows.
 	/// </summary>
 	public abstract class BehaviourController<T> : MonoBehaviour where T : PuppetBehaviour
 	{
@@ -53,9 +53,7 @@ namespace JaltaRen.BabyPuppet
 			foreach (IPuppetObserver observer in new List<IPuppetObserver>(puppet.Observers)) {
 				OnComplete(observer, behaviour);
 			}
-			if (behaviour == m_ActiveBehaviour) {
-				SetBehaviour(string.IsNullOrEmpty(behaviour.NextBehaviour) ? "Idle" : behaviour.NextBehaviour);
-			}
+			if (behaviour == m_ActiveBehaviour) SetBehaviour("Idle");
 		}
 
 		protected abstract void OnComplete(IPuppetObserver observer, T behaviour);

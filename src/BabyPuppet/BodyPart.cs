@@ -48,10 +48,6 @@ namespace JaltaRen.BabyPuppet
 			}
 		}
 
-		public float Length {
-			get { return (RestingEndPoint - (Vector2)Transform.position).magnitude; }
-		}
-
 		private void Rest()
 		{
 			if (m_HasRest) return;

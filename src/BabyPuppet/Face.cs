@@ -36,7 +36,11 @@ namespace JaltaRen.BabyPuppet
 				}
 				return m_Expression;
 			}
-			internal set { m_Expression = value; }
+			internal set {
+				if (m_Expression) m_Expression.Show(false);
+				m_Expression = value;
+				value.Show(true);
+			}
 		}
 
 		private Dictionary<FacePartKey, FacePart> Parts {

@@ -55,14 +55,7 @@ namespace JaltaRen.BabyPuppet
 		private void ShowExpression()
 		{
 			m_Shown = Expression;
-			if (!m_Shown) return;
-			if (Puppet.FaceAnimator) {
-				Puppet.FaceAnimator.Play(m_Shown);
-			} else if (Face) {
-				if (Face.Expression) Face.Expression.Show(false);
-				Face.Expression = m_Shown;
-				m_Shown.Show(true);
-			}
+			if (m_Shown && Face) Face.Expression = m_Shown;
 		}
 	}
 }

@@ -4,12 +4,11 @@ namespace JaltaRen.BabyPuppet
 {
 	/// <summary>
 	/// A body or face behaviour: a child GameObject of its controller, active only while it is the
-	/// active behaviour. With a Duration above 0 it ends by itself and NextBehaviour follows.
+	/// active behaviour. With a Duration above 0 it ends by itself and "Idle" follows.
 	/// </summary>
 	public class PuppetBehaviour : MonoBehaviour
 	{
 		[SerializeField] public float Duration;
-		[SerializeField] public string NextBehaviour = "Idle";
 
 		private Puppet m_Puppet;
 		private float m_EnabledTime;
@@ -36,11 +35,6 @@ namespace JaltaRen.BabyPuppet
 
 		public virtual void ApplyUpdate()
 		{
-		}
-
-		private void OnEnable()
-		{
-			m_EnabledTime = Time.time;
 		}
 	}
 }

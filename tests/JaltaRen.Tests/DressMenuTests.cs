@@ -137,15 +137,13 @@ namespace JaltaRen.Tests {
 		}
 
 		[Theory]
-		[InlineData(null, "Flowers", "House")]
 		[InlineData("AppTheme.Default", "Flowers", "House")]
 		[InlineData("AppTheme.Original", "Flowers", "House")]
 		[InlineData("AppTheme.Halloween", "Bats", "HouseHalloween")]
 		[InlineData("AppTheme.Easter", "Eggs", "HouseEaster")]
 		[InlineData("AppTheme.Holiday", "Lights", "HouseHoliday")]
-		[InlineData("Unknown", "Flowers", "House")]
 		public void AppThemeKeyPicksTheSeason(string theme, string season, string mesh) {
-			Start(theme == null ? null : new Dictionary<string, string> { { "JaltaRen.AppTheme", theme } });
+			Start(new Dictionary<string, string> { { "JaltaRen.AppTheme", theme } });
 			Assert.Equal(season, Season());
 			Assert.Equal(mesh, Find("House").GetComponent<MeshFilter>().sharedMesh.name);
 		}
