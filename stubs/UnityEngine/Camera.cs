@@ -1,14 +1,11 @@
 // Stand-in for Unity's Camera: orthographic conversions from Screen size, orthographicSize and the camera's pose.
 namespace UnityEngine {
     public class Camera : Behaviour {
-        [SerializeField] bool m_Orthographic = true;
         [SerializeField] float m_OrthographicSize = 5;
 
-        public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
-        public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
+        public bool orthographic { set { } }
+        public float orthographicSize { set { m_OrthographicSize = value; } }
         public float aspect { get { return (float)Screen.width / Screen.height; } }
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
 
         public static Camera main {
             get {

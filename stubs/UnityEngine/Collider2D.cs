@@ -34,7 +34,7 @@ namespace UnityEngine {
 
     public class BoxCollider2D : Collider2D {
         [SerializeField] Vector2 m_Size = Vector2.one;
-        public Vector2 size { get { return m_Size; } set { m_Size = value; } }
+        public Vector2 size { set { m_Size = value; } }
 
         internal override bool GetWorldRect(out Vector2 min, out Vector2 max) {
             Vector2 h = m_Size * 0.5f, o = offset;
@@ -53,7 +53,7 @@ namespace UnityEngine {
 
     public class CircleCollider2D : Collider2D {
         [SerializeField] float m_Radius = 0.5f;
-        public float radius { get { return m_Radius; } set { m_Radius = value; } }
+        public float radius { set { m_Radius = value; } }
 
         float WorldRadius { get { Vector3 s = transform.lossyScale; return m_Radius * Math.Max(Math.Abs(s.x), Math.Abs(s.y)); } }
         internal override bool GetWorldRect(out Vector2 min, out Vector2 max) {
@@ -70,7 +70,6 @@ namespace UnityEngine {
 
     public class EdgeCollider2D : Collider2D {
         [SerializeField] Vector2[] m_Points = { new Vector2(-0.5f, 0), new Vector2(0.5f, 0) };
-        public Vector2[] points { get { return (Vector2[])m_Points.Clone(); } set { m_Points = value == null ? new Vector2[0] : (Vector2[])value.Clone(); } }
 
         internal override bool GetWorldRect(out Vector2 min, out Vector2 max) {
             min = max = Vector2.zero;

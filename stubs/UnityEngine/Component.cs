@@ -9,7 +9,6 @@ namespace UnityEngine {
 
         public GameObject gameObject { get { return m_GameObject; } }
         public Transform transform { get { return m_GameObject.m_Transform; } }
-        public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
         public bool CompareTag(string tag) { return m_GameObject.CompareTag(tag); }
 
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
@@ -46,8 +45,6 @@ namespace UnityEngine {
             return null;
         }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.m_Done = true; }
-        public void StopCoroutine(IEnumerator routine) { Coroutine.Stop(this, c => c.m_Routine == routine); }
         public void StopCoroutine(string methodName) { Coroutine.Stop(this, c => c.m_Method == methodName); }
-        public void StopAllCoroutines() { Coroutine.Stop(this, c => true); }
     }
 }

@@ -13,7 +13,6 @@ namespace UnityEngine {
 
     public sealed class Coroutine : YieldInstruction {
         internal MonoBehaviour m_Owner;
-        internal IEnumerator m_Routine;
         internal string m_Method;
         internal bool m_Done;
         readonly List<IEnumerator> m_Stack = new List<IEnumerator>();
@@ -28,7 +27,7 @@ namespace UnityEngine {
                 Host.Print("error: Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { m_Owner = owner, m_Routine = routine, m_Method = method };
+            var c = new Coroutine { m_Owner = owner, m_Method = method };
             c.m_Stack.Add(routine);
             Lifecycle.s_Coroutines.Add(c);
             c.Step();

@@ -1,6 +1,5 @@
 // Stand-in host: the host's side of the stand-in engine (frames, finger, gyro, scenes, assets, line sink).
-// Internal hooks: Object.AllGameObjects (snapshot of live, non-asset GameObjects), Lifecycle.SendToAll(name, arg, maxParams),
-// Lifecycle.s_Frame; Step calls Physics2D.Simulate(Time.fixedDeltaTime) after FixedUpdate and AudioSource.Tick(Time.deltaTime) after LateUpdate.
+// Internal hooks: Lifecycle.s_Frame; Step calls Physics2D.Simulate(Time.fixedDeltaTime) after FixedUpdate and AudioSource.Tick(Time.deltaTime) after LateUpdate.
 using System;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
@@ -21,14 +20,10 @@ namespace UnityEngine {
             PlayerPrefs.DeleteAll();
             Input.Reset();
             Random.InitState(0);
-            Application.targetFrameRate = -1;
             SceneManager.s_Active = "";
         }
 
         public static void Step() { Lifecycle.Step(); }
-        public static void Run(float seconds) {
-            for (int i = (int)Math.Round(seconds * 60, MidpointRounding.AwayFromZero); i > 0; i--) Step();
-        }
 
         public static void SetFinger(Vector2? screenPosition) { Input.s_Finger = screenPosition; }
         public static void SetGyro(Vector3 userAcceleration) { Input.gyro.m_UserAcceleration = userAcceleration; }

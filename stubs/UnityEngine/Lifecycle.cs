@@ -110,10 +110,6 @@ namespace UnityEngine {
             s_Behaviours.RemoveAll(b => b.m_Destroyed);
         }
 
-        internal static void SendToAll(string name, object arg, int maxParams) {
-            foreach (var b in s_Behaviours.ToArray()) if (b.m_Awoken && !b.m_Destroyed && b.m_GameObject.activeInHierarchy) Send(b, name, arg, maxParams);
-        }
-
         internal static void DestroyNow(Object o) {
             if (o is null || o.m_Destroyed) return;
             if (o is GameObject root) {

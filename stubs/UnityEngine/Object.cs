@@ -18,7 +18,6 @@ namespace UnityEngine {
             get { return this is Component c ? c.m_GameObject?.m_Name : m_Name; }
             set { if (this is Component c) c.m_GameObject.m_Name = value; else m_Name = value; }
         }
-        public int GetInstanceID() { return m_InstanceID; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
         public override bool Equals(object other) { return other is null ? m_Destroyed : ReferenceEquals(this, other); }
         public override int GetHashCode() { return m_InstanceID; }
@@ -30,8 +29,6 @@ namespace UnityEngine {
         }
         public static bool operator !=(Object x, Object y) { return !(x == y); }
         public static implicit operator bool(Object o) { return o is not null && !o.m_Destroyed; }
-
-        internal static IEnumerable<GameObject> AllGameObjects { get { return Lifecycle.s_Live.ToArray(); } }
 
         public static void Destroy(Object obj) { if (obj) Lifecycle.s_ToDestroy.Add(obj); }
         public static void DestroyImmediate(Object obj) { Lifecycle.DestroyNow(obj); }
@@ -52,7 +49,6 @@ namespace UnityEngine {
             return list.ToArray();
         }
 
-        public static Object Instantiate(Object original) { return Clone(original, false, default, default); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, true, position, rotation); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, false, default, default); }
 

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace UnityEngine {
     public static class Physics2D {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public static Vector2 gravity { get; set; } = new Vector2(0, -9.81f);
+        public static Vector2 gravity { get; } = new Vector2(0, -9.81f);
 
         static HashSet<(Collider2D, Collider2D)> s_Touching = new HashSet<(Collider2D, Collider2D)>();
 
@@ -14,11 +14,6 @@ namespace UnityEngine {
             foreach (var c in Object.FindObjectsOfType<Collider2D>())
                 if (c && c.isActiveAndEnabled && ((1 << c.gameObject.layer) & layerMask) != 0) list.Add(c);
             return list;
-        }
-
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers) {
-            foreach (var c in Colliders(layerMask)) if (c.ContainsPoint(point)) return c;
-            return null;
         }
 
         public static Collider2D[] OverlapAreaAll(Vector2 pointA, Vector2 pointB, int layerMask = DefaultRaycastLayers) {
@@ -74,11 +69,9 @@ namespace UnityEngine {
         static readonly string[] s_Names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
         int m_Mask;
 
-        public int value { get { return m_Mask; } set { m_Mask = value; } }
-        public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
+        public int value { get { return m_Mask; } }
         public static implicit operator LayerMask(int intVal) { return new LayerMask { m_Mask = intVal }; }
 
-        public static string LayerToName(int layer) { return layer >= 0 && layer < s_Names.Length ? s_Names[layer] : ""; }
         public static int NameToLayer(string layerName) {
             if (string.IsNullOrEmpty(layerName)) return -1;
             return Array.IndexOf(s_Names, layerName);

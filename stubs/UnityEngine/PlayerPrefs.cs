@@ -8,13 +8,8 @@ namespace UnityEngine {
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { return s_Prefs.TryGetValue(key, out var v) && v is string s ? s : defaultValue; }
         public static void SetString(string key, string value) { s_Prefs[key] = value; }
-        public static int GetInt(string key, int defaultValue = 0) { return s_Prefs.TryGetValue(key, out var v) && v is int i ? i : defaultValue; }
-        public static void SetInt(string key, int value) { s_Prefs[key] = value; }
-        public static float GetFloat(string key, float defaultValue = 0) { return s_Prefs.TryGetValue(key, out var v) && v is float f ? f : defaultValue; }
-        public static void SetFloat(string key, float value) { s_Prefs[key] = value; }
         public static bool HasKey(string key) { return s_Prefs.ContainsKey(key); }
         public static void DeleteKey(string key) { s_Prefs.Remove(key); }
         public static void DeleteAll() { s_Prefs.Clear(); }
-        public static void Save() { }
     }
 }

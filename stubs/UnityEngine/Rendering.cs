@@ -3,29 +3,18 @@ using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Rendering {
-    public enum ShadowCastingMode { Off = 0, On = 1, TwoSided = 2, ShadowsOnly = 3 }
+    public enum ShadowCastingMode { Off = 0 }
 }
 
 namespace UnityEngine {
     public sealed class Mesh : Object {
         Vector3[] m_Vertices = new Vector3[0];
-        int[] m_Triangles = new int[0];
-        Vector2[] m_Uv = new Vector2[0];
-        Color[] m_Colors = new Color[0];
         Bounds m_Bounds;
 
         public Mesh() { }
-        internal Mesh(Mesh o) {
-            name = o.name + " Instance";
-            m_Vertices = (Vector3[])o.m_Vertices.Clone(); m_Triangles = (int[])o.m_Triangles.Clone();
-            m_Uv = (Vector2[])o.m_Uv.Clone(); m_Colors = (Color[])o.m_Colors.Clone(); m_Bounds = o.m_Bounds;
-        }
 
-        public Vector3[] vertices { get { return (Vector3[])m_Vertices.Clone(); } set { m_Vertices = value == null ? new Vector3[0] : (Vector3[])value.Clone(); } }
-        public int[] triangles { get { return (int[])m_Triangles.Clone(); } set { m_Triangles = value == null ? new int[0] : (int[])value.Clone(); } }
-        public Vector2[] uv { get { return (Vector2[])m_Uv.Clone(); } set { m_Uv = value == null ? new Vector2[0] : (Vector2[])value.Clone(); } }
-        public Color[] colors { get { return (Color[])m_Colors.Clone(); } set { m_Colors = value == null ? new Color[0] : (Color[])value.Clone(); } }
-        public int vertexCount { get { return m_Vertices.Length; } }
+        public Vector3[] vertices { set { m_Vertices = value == null ? new Vector3[0] : (Vector3[])value.Clone(); } }
+        public int[] triangles { set { } }
         public Bounds bounds { get { return m_Bounds; } set { m_Bounds = value; } }
 
         public void RecalculateBounds() {
@@ -35,42 +24,28 @@ namespace UnityEngine {
             m_Bounds = b;
         }
         public void Optimize() { }
-        public void Clear() {
-            m_Vertices = new Vector3[0]; m_Triangles = new int[0]; m_Uv = new Vector2[0]; m_Colors = new Color[0]; m_Bounds = new Bounds();
-        }
     }
 
     public sealed class MeshFilter : Component {
         [SerializeField] Mesh m_Mesh;
-        [NonSerialized] bool m_Instanced;
 
-        public Mesh sharedMesh { get { return m_Mesh; } set { m_Mesh = value; m_Instanced = false; } }
-        public Mesh mesh {
-            get {
-                if (!m_Mesh) { m_Mesh = new Mesh(); m_Instanced = true; }
-                else if (!m_Instanced) { m_Mesh = new Mesh(m_Mesh); m_Instanced = true; }
-                return m_Mesh;
-            }
-            set { m_Mesh = value; m_Instanced = true; }
-        }
+        public Mesh sharedMesh { get { return m_Mesh; } set { m_Mesh = value; } }
+        public Mesh mesh { set { m_Mesh = value; } }
     }
 
     public class Renderer : Component {
         [SerializeField] bool m_Enabled = true;
         [SerializeField] Material[] m_Materials = new Material[0];
-        [SerializeField] Rendering.ShadowCastingMode m_ShadowCastingMode = Rendering.ShadowCastingMode.On;
-        [SerializeField] bool m_ReceiveShadows = true;
         [NonSerialized] bool m_Instanced;
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-        public Rendering.ShadowCastingMode shadowCastingMode { get { return m_ShadowCastingMode; } set { m_ShadowCastingMode = value; } }
-        public bool receiveShadows { get { return m_ReceiveShadows; } set { m_ReceiveShadows = value; } }
+        public Rendering.ShadowCastingMode shadowCastingMode { set { } }
+        public bool receiveShadows { set { } }
 
         public Material sharedMaterial {
             get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
             set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; m_Instanced = false; }
         }
-        public Material[] sharedMaterials { get { return (Material[])m_Materials.Clone(); } set { m_Materials = (Material[])value.Clone(); m_Instanced = false; } }
         public Material material {
             get {
                 if (m_Materials.Length == 0) return null;
@@ -78,10 +53,6 @@ namespace UnityEngine {
                 return m_Materials[0];
             }
             set { sharedMaterial = value; m_Instanced = true; }
-        }
-        public Material[] materials {
-            get { if (!m_Instanced) Instance(); return (Material[])m_Materials.Clone(); }
-            set { m_Materials = (Material[])value.Clone(); m_Instanced = true; }
         }
         void Instance() {
             for (int i = 0; i < m_Materials.Length; i++)
@@ -126,14 +97,12 @@ namespace UnityEngine {
             name = source.name;
         }
 
-        public Shader shader { get { return m_Shader; } set { m_Shader = value; } }
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
         public bool HasProperty(string name) { return m_Props.ContainsKey(name); }
         public void SetColor(string name, Color value) { m_Props[name] = value; }
         public Color GetColor(string name) { object v; return m_Props.TryGetValue(name, out v) && v is Color c ? c : (name == "_Color" ? Color.white : default(Color)); }
-        public void SetFloat(string name, float value) { m_Props[name] = value; }
         public float GetFloat(string name) { object v; return m_Props.TryGetValue(name, out v) && v is float f ? f : 0f; }
         public void SetInt(string name, int value) { m_Props[name] = (float)value; }
         public int GetInt(string name) { return (int)GetFloat(name); }
@@ -143,19 +112,11 @@ namespace UnityEngine {
 
     public class Texture : Object {
         protected int m_Width, m_Height;
-        public virtual int width { get { return m_Width; } set { m_Width = value; } }
-        public virtual int height { get { return m_Height; } set { m_Height = value; } }
+        public virtual int width { get { return m_Width; } }
+        public virtual int height { get { return m_Height; } }
     }
 
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-
     public sealed class Texture2D : Texture {
-        Color[] m_Pixels;
-        public Texture2D(int width, int height) { m_Width = width; m_Height = height; m_Pixels = new Color[width * height]; }
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
-
-        public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < m_Width && y < m_Height) m_Pixels[y * m_Width + x] = color; }
-        public Color GetPixel(int x, int y) { return x >= 0 && y >= 0 && x < m_Width && y < m_Height ? m_Pixels[y * m_Width + x] : default(Color); }
-        public void Apply() { }
+        public Texture2D(int width, int height) { m_Width = width; m_Height = height; }
     }
 }

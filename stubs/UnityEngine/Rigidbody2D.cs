@@ -15,17 +15,12 @@ namespace UnityEngine {
         [NonSerialized] float m_AngularVelocity;
         [NonSerialized] Vector2 m_Force;
         [NonSerialized] float m_Torque;
-        [NonSerialized] Vector2? m_MovePosition;
-        [NonSerialized] float? m_MoveRotation;
 
         public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
-        public float angularVelocity { get { return m_AngularVelocity; } set { m_AngularVelocity = value; } }
-        public float mass { get { return m_Mass; } set { m_Mass = Math.Max(value, 0.0001f); } }
-        public float drag { get { return m_Drag; } set { m_Drag = value; } }
-        public float angularDrag { get { return m_AngularDrag; } set { m_AngularDrag = value; } }
-        public float gravityScale { get { return m_GravityScale; } set { m_GravityScale = value; } }
-        public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
-        public Vector2 centerOfMass { get { return m_CenterOfMass; } set { m_CenterOfMass = value; } }
+        public float mass { get { return m_Mass; } }
+        public float drag { set { m_Drag = value; } }
+        public float gravityScale { set { m_GravityScale = value; } }
+        public bool isKinematic { set { m_IsKinematic = value; } }
         public Vector2 worldCenterOfMass { get { return transform.TransformPoint(m_CenterOfMass); } }
         public Vector2 position {
             get { return transform.position; }
@@ -48,8 +43,6 @@ namespace UnityEngine {
         public void AddTorque(float torque, ForceMode2D mode = ForceMode2D.Force) {
             if (mode == ForceMode2D.Impulse) m_AngularVelocity += torque / Inertia * Mathf.Rad2Deg; else m_Torque += torque;
         }
-        public void MovePosition(Vector2 position) { m_MovePosition = position; }
-        public void MoveRotation(float angle) { m_MoveRotation = angle; }
 
         float Inertia {
             get {
@@ -73,10 +66,8 @@ namespace UnityEngine {
             }
             m_Force = Vector2.zero;
             m_Torque = 0;
-            if (m_MovePosition.HasValue) { position = m_MovePosition.Value; m_MovePosition = null; }
-            else if (m_Velocity.x != 0 || m_Velocity.y != 0) position += m_Velocity * dt;
-            if (m_MoveRotation.HasValue) { rotation = m_MoveRotation.Value; m_MoveRotation = null; }
-            else if (m_AngularVelocity != 0) rotation += m_AngularVelocity * dt;
+            if (m_Velocity.x != 0 || m_Velocity.y != 0) position += m_Velocity * dt;
+            if (m_AngularVelocity != 0) rotation += m_AngularVelocity * dt;
         }
     }
 }

@@ -28,9 +28,6 @@ namespace UnityEngine {
         }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale { get { return m_Parent is null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
         public Matrix4x4 localToWorldMatrix {
             get {
                 var m = Matrix4x4.TRS(m_LocalPosition, m_LocalRotation, m_LocalScale);
@@ -48,10 +45,6 @@ namespace UnityEngine {
         }
         public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
         public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
-        public Vector3 TransformVector(Vector3 vector) {
-            for (var t = this; t is not null; t = t.m_Parent) vector = t.m_LocalRotation * Vector3.Scale(t.m_LocalScale, vector);
-            return vector;
-        }
         static Vector3 Unscale(Vector3 v, Vector3 s) {
             return new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
         }
@@ -59,7 +52,6 @@ namespace UnityEngine {
         public void Rotate(float xAngle, float yAngle, float zAngle) { m_LocalRotation = m_LocalRotation * Quaternion.Euler(xAngle, yAngle, zAngle); }
 
         public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
-        public void SetParent(Transform parent) { SetParent(parent, true); }
         public void SetParent(Transform parent, bool worldPositionStays) {
             if (ReferenceEquals(parent, m_Parent)) return;
             bool wasActive = m_GameObject.activeInHierarchy;
@@ -79,12 +71,6 @@ namespace UnityEngine {
         public Transform root { get { var t = this; while (t.m_Parent is not null) t = t.m_Parent; return t; } }
         public int childCount { get { return m_Children.Count; } }
         public Transform GetChild(int index) { return m_Children[index]; }
-        public int GetSiblingIndex() { return m_Parent is null ? 0 : m_Parent.m_Children.IndexOf(this); }
-        public void SetSiblingIndex(int index) {
-            if (m_Parent is null) return;
-            m_Parent.m_Children.Remove(this);
-            m_Parent.m_Children.Insert(Math.Max(0, Math.Min(index, m_Parent.m_Children.Count)), this);
-        }
         public Transform Find(string n) {
             var t = this;
             foreach (var part in n.Split('/')) {
