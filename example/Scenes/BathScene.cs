@@ -6,7 +6,7 @@ using SagoAudio;
 using SagoTouch;
 
 namespace JaltaRen.Example {
-	// The bath (gaps/C section 8): sponge and lather, hose and rinse, toys in the tub. Camera 2.5 high;
+	// The bath: sponge and lather, hose and rinse, toys in the tub. Camera 2.5 high;
 	// water line at y -0.9, floating items 0.2 deep; the baby's feet at y -1.7.
 	public static class BathScene {
 		const int SoapLayer = 8;

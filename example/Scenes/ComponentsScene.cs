@@ -13,7 +13,7 @@ using SagoMesh;
 using SagoTouch;
 
 namespace JaltaRen.Example {
-	// The reusable components that no scene places (gaps/B jobs J5-J17), one of each.
+	// The reusable components that no scene places, one of each.
 	public static class ComponentsScene {
 		public static void RegisterAssets() {
 			Host.RegisterAsset("PointMass", () => {
@@ -30,7 +30,7 @@ namespace JaltaRen.Example {
 			Host.RegisterAsset("Activity/Continue Button", ContinueButtonPrefab);
 		}
 
-		// The shared two-tap button (gaps/B section 7): Artboard with its camera, the two graphics under
+		// The shared two-tap button: Artboard with its camera, the two graphics under
 		// the hit area, and the Tap sound.
 		static GameObject ContinueButtonPrefab() {
 			var root = Art.Child(null, "Continue Button", 5.5f, -4);

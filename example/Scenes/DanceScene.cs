@@ -5,7 +5,7 @@ using JaltaRen.Utils;
 using SagoTouch;
 
 namespace JaltaRen.Example {
-	// The dance (gaps/E section 8): the baby in the middle (feet at y -3.5), three stashes of
+	// The dance: the baby in the middle (feet at y -3.5), three stashes of
 	// instruments (left, right, top right), shown by the intro; note bubbles rise from them.
 	public static class DanceScene {
 		public static void Build() {

@@ -4,7 +4,7 @@ using JaltaRen.Diaper;
 using SagoTouch;
 
 namespace JaltaRen.Example {
-	// The diaper scene (gaps/D section 8): the baby (diaper on its hips, the stain beneath) in the
+	// The diaper scene: the baby (diaper on its hips, the stain beneath) in the
 	// middle, the tissue box on the left, the trash can on the right, the hugbot waiting off screen.
 	public static class DiaperScene {
 		static readonly string[] Sounds = { "Grab Tissue", "Trash Open", "Trash Close", "Hugbot", "Tissue Crumple", "Trash Drop Item", "Grab Dirty Diaper", "Wipe", "Sparkle", "Throw Away", "New Diaper" };

@@ -5,7 +5,7 @@ using JaltaRen.Dance;
 using JaltaRen.Dress;
 
 namespace JaltaRen.Example {
-	// The home scene (gaps/F section 8): four babies to pick, the photo corner and the porch
+	// The home scene: four babies to pick, the photo corner and the porch
 	// background with its seasonal objects.
 	public static class DressMenuScene {
 		static readonly string[] Sounds = { "Take Photo", "Photo Out", "Item Reveal", "Grab Item", "Apply Item", "Discard Item" };

@@ -6,7 +6,7 @@ using JaltaRen.Utils;
 using SagoTouch;
 
 namespace JaltaRen.Example {
-	// The dress scene (gaps/F section 8): the chosen baby in the middle with sockets on its overlays, shelves
+	// The dress scene: the chosen baby in the middle with sockets on its overlays, shelves
 	// named after the catalog's categories left and right, the bodysuit rack, the home and continue buttons.
 	public static class DressScene {
 		static readonly string[] Sounds = { "Item Reveal", "Grab Item", "Apply Item", "Discard Item", "Take Photo", "Photo Out" };

@@ -6,7 +6,7 @@ using JaltaRen.Drink;
 using SagoTouch;
 
 namespace JaltaRen.Example {
-	// The drink scene (gaps/D section 8): the baby in the middle (mouth at about (0, -0.55)), three
+	// The drink scene: the baby in the middle (mouth at about (0, -0.55)), three
 	// bottles on the table at the right, two more hidden that come in when one is emptied.
 	public static class DrinkScene {
 		public static void Build() {

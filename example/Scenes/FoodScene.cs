@@ -4,7 +4,7 @@ using JaltaRen.Food;
 using SagoTouch;
 
 namespace JaltaRen.Example {
-	// The food scene (gaps/D section 8): the baby in the middle (face at 0 0.05, mouth at 0 -0.15),
+	// The food scene: the baby in the middle (face at 0 0.05, mouth at 0 -0.15),
 	// three bowls on the table (peas -3.4, porridge -2, banana 2; y -2.6), the towel dispenser
 	// pinned to the right edge (strip at x 4.07, pull from y 2.3 below 0.9). Camera 3.5 high.
 	public static class FoodScene {

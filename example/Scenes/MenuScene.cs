@@ -7,7 +7,7 @@ using SagoMesh;
 using SagoTouch;
 
 namespace JaltaRen.Example {
-	// The second baby picker (gaps/B section 8): four buttons pop in one by one; the first one
+	// The second baby picker: four buttons pop in one by one; the first one
 	// pressed picks the baby and leads to World.
 	public static class MenuScene {
 		public static void Build() {

@@ -8,7 +8,7 @@ using SagoAudio;
 using Object = UnityEngine.Object;
 
 namespace JaltaRen.Example {
-	// The looping world (gaps/E section 8): 40 wide, ground at y 0, camera 4 up, babies at x 9, 23, 36, 11
+	// The looping world: 40 wide, ground at y 0, camera 4 up, babies at x 9, 23, 36, 11
 	// (shuffled). Regions: Main 4..14, Outdoor 18..28, Dance 32..0 across the seam; utensils hang at
 	// x 14 and 30 down to y 1.5.
 	public static class WorldScene {
