@@ -1,32 +1,19 @@
-using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
-using JaltaRen.Activity;
 using JaltaRen.BabyPuppet;
 using JaltaRen.Bath;
-using JaltaRen.Example;
 using UnityEngine;
 using Xunit;
 
 namespace JaltaRen.Tests {
-	public class BathTests {
-		List<string> m_Lines = new List<string>();
-
+	public class BathTests : SceneTest {
 		public BathTests() {
-			Host.Sink = m_Lines.Add;
-			ActivityBabyChooser.ActiveBaby = BabyName.Harvey;
-			App.Start("Bath");
-			Run("wait 1.5");
-		}
-
-		static void Run(params string[] commands) {
-			foreach (string command in commands) App.Command(command);
+			Start("Bath", BabyName.Harvey, 1.5f);
 		}
 
 		// down at from, then a move to each point with 0.3 s after it; the finger stays down.
 		static void Drag(Vector2 from, params Vector2[] path) {
-			Run(string.Format(CultureInfo.InvariantCulture, "down {0} {1}", from.x, from.y));
-			foreach (Vector2 p in path) Run(string.Format(CultureInfo.InvariantCulture, "move {0} {1}", p.x, p.y), "wait 0.3");
+			At("down", from);
+			foreach (Vector2 p in path) { At("move", p); Run("wait 0.3"); }
 		}
 
 		static T One<T>() where T : Object { return Object.FindObjectOfType<T>(); }
@@ -34,7 +21,6 @@ namespace JaltaRen.Tests {
 		static Puppet Puppet { get { return One<Puppet>(); } }
 		static string Face { get { return Puppet.FaceBehaviour.name; } }
 		static float Volume(string clip) { return All<AudioSource>().First(s => s.name == clip).volume; }
-		int Count(string line) { return m_Lines.Count(l => l == line); }
 		static Vector2 Pos(Component c) { return c.transform.position; }
 
 		void Scrub(float y) {

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using JaltaRen.Activity;
 using JaltaRen.Example;
 using JaltaRen.Utils;
@@ -7,13 +6,9 @@ using UnityEngine;
 using Xunit;
 
 namespace JaltaRen.Tests {
-	public class ComponentsTests {
-		readonly List<string> m_Lines = new List<string>();
-
+	public class ComponentsTests : SceneTest {
 		public ComponentsTests() {
-			Host.Sink = m_Lines.Add;
-			App.Start("Components");
-			App.Command("wait 0.1");
+			Start("Components", wait: 0.1f);
 		}
 
 		static Transform Find(string path) {

@@ -1,29 +1,14 @@
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
-using JaltaRen.Activity;
 using JaltaRen.BabyPuppet;
 using JaltaRen.Dance;
-using JaltaRen.Example;
 using UnityEngine;
 using Xunit;
 
 namespace JaltaRen.Tests {
-	public class DanceTests {
-		readonly List<string> m_Lines = new List<string>();
-
+	public class DanceTests : SceneTest {
 		public DanceTests() {
-			Host.Sink = m_Lines.Add;
-			ActivityBabyChooser.ActiveBaby = BabyName.Jack;
-			App.Start("Dance");
-		}
-
-		static void Run(params string[] commands) {
-			foreach (string command in commands) App.Command(command);
-		}
-
-		static void At(string command, Vector2 p) {
-			Run(string.Format(CultureInfo.InvariantCulture, "{0} {1} {2}", command, p.x, p.y));
+			Start("Dance", BabyName.Jack);
 		}
 
 		static DanceItemStash[] Stashes {

@@ -1,25 +1,14 @@
-using System.Collections.Generic;
 using JaltaRen.Activity;
 using JaltaRen.BabyPuppet;
 using JaltaRen.Diaper;
-using JaltaRen.Example;
 using UnityEngine;
 using Xunit;
 
 namespace JaltaRen.Tests {
-	public class DiaperTests {
-		readonly List<string> m_Lines = new List<string>();
-
+	public class DiaperTests : SceneTest {
 		// The scene with Jack; the diaper fills at 2 s and is grabbable once the 2 s fill face ends.
 		void Start(float wait = 4.5f) {
-			Host.Sink = m_Lines.Add;
-			ActivityBabyChooser.ActiveBaby = BabyName.Jack;
-			App.Start("Diaper");
-			Run("wait " + wait);
-		}
-
-		static void Run(params string[] commands) {
-			foreach (string command in commands) App.Command(command);
+			Start("Diaper", BabyName.Jack, wait);
 		}
 
 		static T Find<T>() where T : Object {
@@ -28,10 +17,6 @@ namespace JaltaRen.Tests {
 
 		static string Face() {
 			return Find<Puppet>().FaceBehaviour.name;
-		}
-
-		int Count(string line) {
-			return m_Lines.FindAll(l => l == line).Count;
 		}
 
 		// Grab the full diaper and toss it gently toward the bin (a throw that lands in it).

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Globalization;
 using JaltaRen.Activity;
 using JaltaRen.BabyPuppet;
 using JaltaRen.Dance;
@@ -9,17 +8,9 @@ using UnityEngine;
 using Xunit;
 
 namespace JaltaRen.Tests {
-	public class DressMenuTests {
-		readonly List<string> m_Lines = new List<string>();
-
+	public class DressMenuTests : SceneTest {
 		void Start(Dictionary<string, string> prefs = null) {
-			Host.Sink = m_Lines.Add;
-			App.Start("DressMenu", prefs);
-			App.Command("wait 0.5");
-		}
-
-		static void At(string command, Vector3 p) {
-			App.Command(string.Format(CultureInfo.InvariantCulture, "{0} {1} {2}", command, p.x, p.y));
+			Start("DressMenu", wait: 0.5f, prefs: prefs);
 		}
 
 		static Transform Find(string name) {

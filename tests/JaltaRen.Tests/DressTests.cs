@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Reflection;
 using JaltaRen.Activity;
 using JaltaRen.BabyPuppet;
@@ -12,19 +11,10 @@ using Key = JaltaRen.Dress.DressItemSocketKey;
 using Object = UnityEngine.Object;
 
 namespace JaltaRen.Tests {
-	public class DressTests {
-		readonly List<string> m_Lines = new List<string>();
-
+	public class DressTests : SceneTest {
 		void Start(string scene = "Dress", Dictionary<string, string> prefs = null, float wait = 2) {
-			ActivityBabyChooser.ActiveBaby = BabyName.Harvey;
 			m_Lines.Clear();
-			Host.Sink = m_Lines.Add;
-			App.Start(scene, prefs);
-			App.Command("wait " + wait.ToString(CultureInfo.InvariantCulture));
-		}
-
-		static void At(string command, Vector2 p) {
-			App.Command(string.Format(CultureInfo.InvariantCulture, "{0} {1} {2}", command, p.x, p.y));
+			Start(scene, BabyName.Harvey, wait, prefs);
 		}
 
 		// Aims twice: the baby moves (reaches, avoids) while an item comes near.

@@ -10,7 +10,7 @@ using Xunit;
 namespace JaltaRen.Tests {
 	// The Drink scene with Jack: Milk (VeryHigh, 3 s for half a bottle) at (2.5, -2.25), Kale (VeryLow)
 	// at 3.5, Water (Neutral) at 4.5; the mouth and give zone at about (0, -0.55).
-	public class DrinkTests {
+	public class DrinkTests : SceneTest {
 		readonly Bottle m_Milk, m_Kale;
 
 		public DrinkTests() {
@@ -19,10 +19,6 @@ namespace JaltaRen.Tests {
 			Run("wait 0.2");
 			m_Milk = GameObject.Find("BottleMilk").GetComponent<Bottle>();
 			m_Kale = GameObject.Find("BottleKale").GetComponent<Bottle>();
-		}
-
-		static void Run(params string[] commands) {
-			foreach (string command in commands) App.Command(command);
 		}
 
 		static Puppet Puppet { get { return Object.FindObjectOfType<Puppet>(); } }

@@ -1,8 +1,5 @@
-using System.Collections.Generic;
 using System.Linq;
-using JaltaRen.Activity;
 using JaltaRen.BabyPuppet;
-using JaltaRen.Example;
 using JaltaRen.Food;
 using UnityEngine;
 using Xunit;
@@ -11,19 +8,11 @@ namespace JaltaRen.Tests {
 	// The Food scene with Jack: bowls at y -2.6 (Peas VeryLow at -3.4, Porridge Neutral at -2,
 	// Banana VeryHigh at 2, three portions each); face at (0, 0.05), mouth at (0, -0.15); the towel
 	// strip at x 4.07, pulled from y 2.5 to below 0.9.
-	public class FoodTests {
+	public class FoodTests : SceneTest {
 		const string Peas = "-3.4", Porridge = "-2", Banana = "2";
-		readonly List<string> m_Lines = new List<string>();
 
 		public FoodTests() {
-			Host.Sink = m_Lines.Add;
-			ActivityBabyChooser.ActiveBaby = BabyName.Jack;
-			App.Start("Food");
-			Run("wait 0.2");
-		}
-
-		static void Run(params string[] commands) {
-			foreach (string command in commands) App.Command(command);
+			Start("Food", BabyName.Jack, 0.2f);
 		}
 
 		static Puppet Puppet { get { return Object.FindObjectOfType<Puppet>(); } }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using JaltaRen.Activity;
 using JaltaRen.BabyPuppet;
@@ -10,7 +9,7 @@ using Touch = SagoTouch.Touch;
 
 namespace JaltaRen.Tests {
 	// The puppet as the scenes use it: Harvey in the Bath, Jinja under the Components scene's BabyShaker.
-	public class PuppetTests {
+	public class PuppetTests : SceneTest {
 		class Log : IPuppetObserver {
 			public readonly List<string> Events = new List<string>();
 			public void OnBodyBehaviourComplete(BodyBehaviour behaviour) { Events.Add("body " + behaviour.name); }
@@ -24,14 +23,6 @@ namespace JaltaRen.Tests {
 
 		public PuppetTests() {
 			Host.Sink = line => { };
-		}
-
-		static void Run(params string[] commands) {
-			foreach (string command in commands) App.Command(command);
-		}
-
-		static void At(string command, Vector2 p) {
-			Run(string.Format(CultureInfo.InvariantCulture, "{0} {1} {2}", command, p.x, p.y));
 		}
 
 		Puppet Bath() {

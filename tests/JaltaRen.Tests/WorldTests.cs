@@ -1,10 +1,7 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using JaltaRen.Activity;
 using JaltaRen.BabyPuppet;
-using JaltaRen.Example;
 using JaltaRen.World;
 using UnityEngine;
 using Xunit;
@@ -14,20 +11,8 @@ using Track = JaltaRen.World.WorldMusic.MusicTrackId;
 namespace JaltaRen.Tests {
 	// Built places x 9, 23, 36, 11; from "World" (seed 0) the shuffle puts Jack at 9, Harvey at 11, Jinja at 23
 	// and Robin at 36; the Spoon hangs at 14.
-	public class WorldTests {
-		readonly List<string> m_Lines = new List<string>();
+	public class WorldTests : SceneTest {
 		static readonly BabyName[] Names = (BabyName[])Enum.GetValues(typeof(BabyName));
-
-		void Start(string scene, BabyName active) {
-			Host.Sink = m_Lines.Add;
-			ActivityBabyChooser.ActiveBaby = active;
-			App.Start(scene);
-			Run("wait 0.5");
-		}
-
-		static void Run(params string[] commands) {
-			foreach (string command in commands) App.Command(command);
-		}
 
 		static string At(string verb, float x, float y) {
 			return string.Format(CultureInfo.InvariantCulture, "{0} {1} {2}", verb, x, y);
@@ -54,11 +39,10 @@ namespace JaltaRen.Tests {
 		static float CameraX { get { return X(Object.FindObjectOfType<CameraController>()); } }
 		static float Volume(Track id) { return Object.FindObjectsOfType<AudioSource>().First(s => s.name == "Audio Source - " + id).volume; }
 		static float[] Volumes { get { return new[] { Volume(Track.Main), Volume(Track.Outdoor), Volume(Track.Dance) }; } }
-		int Count(string line) { return m_Lines.Count(l => l == line); }
 
 		[Fact]
 		public void W1_FromMenuThePickedBabyLeadsTheShuffledWorldUnderTheCameraWithItsMusic() {
-			Start("Menu", BabyName.Robin);
+			Start("Menu", BabyName.Robin, 0.5f);
 			Pick("Button_Jack");
 			Assert.Equal(1, Count("scene: Menu -> World"));
 			Assert.Equal(BabyName.Jack, WorldBaby.Hero.BabyName);
@@ -71,7 +55,7 @@ namespace JaltaRen.Tests {
 
 		[Fact]
 		public void W2_DragWalksTheHeroTheCameraFollowsAndTheWorldWrapsAroundIt() {
-			Start("World", BabyName.Jack);
+			Start("World", BabyName.Jack, 0.5f);
 			var hero = WorldBaby.Hero;
 			Drag(12, 2);
 			Run("wait 3");
@@ -91,7 +75,7 @@ namespace JaltaRen.Tests {
 
 		[Fact]
 		public void W3_ABabyHeldByTheFingerIsDraggedAndTheHeroStays() {
-			Start("World", BabyName.Jack);
+			Start("World", BabyName.Jack, 0.5f);
 			var harvey = Baby(BabyName.Harvey);
 			Run(At("down", 11, 1), At("move", 9.5f, 1), "wait 0.5");
 			Assert.True(WorldBaby.IsAnyDragging);
@@ -105,7 +89,7 @@ namespace JaltaRen.Tests {
 
 		[Fact]
 		public void W4_AUtensilSwingsWhenTouchedOrBumpedClinksAndSettles() {
-			Start("World", BabyName.Jack);
+			Start("World", BabyName.Jack, 0.5f);
 			Transform art = GameObject.Find("Spoon Art").transform;
 			Run(At("down", 14, 2), At("move", 14.8f, 2), "wait 0.5", "up");
 			Assert.Equal(1, Count("sound: Spoon Clink"));
@@ -119,7 +103,7 @@ namespace JaltaRen.Tests {
 
 		[Fact]
 		public void W4_ABumpFromTheRightPushesAwayAlsoWhenTiltedClockwise() {
-			Start("World", BabyName.Jack);
+			Start("World", BabyName.Jack, 0.5f);
 			Run("wait 2");
 			Transform spoon = GameObject.Find("Spoon").transform;
 			spoon.rotation = Quaternion.Euler(0, 0, -20);
@@ -131,7 +115,7 @@ namespace JaltaRen.Tests {
 
 		[Fact]
 		public void W5_TheMusicCrossfadesBetweenRegionsAsTheCameraTravels() {
-			Start("World", BabyName.Jack);
+			Start("World", BabyName.Jack, 0.5f);
 			Assert.Equal(new[] { 1f, 0, 0 }, Volumes);
 			Drag(5.5f, 12.5f);
 			Run("wait 3");
@@ -144,7 +128,7 @@ namespace JaltaRen.Tests {
 
 		[Fact]
 		public void W6_BabySoundsFadeWithTheGapOffScreen() {
-			Start("World", BabyName.Jack);
+			Start("World", BabyName.Jack, 0.5f);
 			Run(At("down", 11, 1), At("move", 17.2f, 1), "wait 0.5", "up");
 			int giggles = Count("sound: Harvey Giggle");
 			for (int i = 0; i < 60 && Count("sound: Harvey Giggle") == giggles; i++) Run("wait 0.1");
@@ -156,7 +140,7 @@ namespace JaltaRen.Tests {
 
 		[Fact]
 		public void W7_W8_ASecondVisitFindsTheBabiesWhereTheyWereLeftUnlessHomeWasTapped() {
-			Start("Menu", BabyName.Robin);
+			Start("Menu", BabyName.Robin, 0.5f);
 			Pick("Button_Jack");
 			Drag(CameraX + 2, CameraX - 2);
 			var left = Names.ToDictionary(n => n, n => Mathf.Repeat(Baby(n).Position.x, 40));
@@ -173,7 +157,7 @@ namespace JaltaRen.Tests {
 
 		[Fact]
 		public void WorldStateRestoresOnceKeepsOnPeekAndDropsSavesWhileSuspended() {
-			Start("World", BabyName.Jack);
+			Start("World", BabyName.Jack, 0.5f);
 			var state = WorldState.Current;
 			state.Save("k", 1);
 			Assert.Equal(1, state.Restore("k", false));
