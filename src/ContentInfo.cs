@@ -30,8 +30,8 @@ namespace JaltaRen
 					{"fr", "Déguisons-nous!"},
 					{"ja", "ベイビー ドレスアップ"},
 					{"ru", "Наряды для Малышей"},
-					{"zh-Hans", "寶寶扮裝樂"},
-					{"zh-Hant", "宝宝换装"}
+					{"zh-Hans", "宝宝换装"},
+					{"zh-Hant", "寶寶扮裝樂"}
 				},
 				Priority = 0
 			};
@@ -49,8 +49,8 @@ namespace JaltaRen
 					{"fr", "Thème de l'appli"},
 					{"ja", "アプリのテーマ"},
 					{"ru", "Тема приложения"},
-					{"zh-Hans", "應用程式主題"},
-					{"zh-Hant", "应用程序主题"}
+					{"zh-Hans", "应用程序主题"},
+					{"zh-Hant", "應用程式主題"}
 				},
 				Values = new Dictionary<string, Dictionary<string, string>>() {
 					{
@@ -60,8 +60,8 @@ namespace JaltaRen
 							{"fr", "Défaut"},
 							{"ja", "デフォルト"},
 							{"ru", "По умолчанию"},
-							{"zh-Hans", "默認"},
-							{"zh-Hant", "默认"}
+							{"zh-Hans", "默认"},
+							{"zh-Hant", "默認"}
 						}
 					}, {
 						AppTheme_Original, new Dictionary<string, string>{
@@ -80,8 +80,8 @@ namespace JaltaRen
 							{"fr", "Pâques"},
 							{"ja", "イースター"},
 							{"ru", "Пасха"},
-							{"zh-Hans", "復活節"},
-							{"zh-Hant", "复活节"}
+							{"zh-Hans", "复活节"},
+							{"zh-Hant", "復活節"}
 						}
 					}, {
 						AppTheme_Halloween, new Dictionary<string, string>{
@@ -90,8 +90,8 @@ namespace JaltaRen
 							{"fr", "Halloween"},
 							{"ja", "ハロウィン"},
 							{"ru", "Хеллоуин"},
-							{"zh-Hans", "萬聖節"},
-							{"zh-Hant", "万圣节"}
+							{"zh-Hans", "万圣节"},
+							{"zh-Hant", "萬聖節"}
 						}
 					}, {
 						AppTheme_Holiday, new Dictionary<string, string>{
@@ -100,8 +100,8 @@ namespace JaltaRen
 							{"fr", "Période des fêtes"},
 							{"ja", "ホリデー"},
 							{"ru", "Праздник"},
-							{"zh-Hans", "節日版"},
-							{"zh-Hant", "节日版"}
+							{"zh-Hans", "节日版"},
+							{"zh-Hant", "節日版"}
 						}
 					}
 				}

@@ -118,8 +118,8 @@ namespace JaltaRen
 			}
 			
 			float difference = RestingDistance - distance;
-			// Relative error; coincident points give distance 0 and a non-finite result.
-			float percent = difference / distance;
+			// Relative error; coincident points have no direction to push along, so they stay put.
+			float percent = distance > 0 ? difference / distance : 0;
 			
 			// we want to apply more energy to the one that has more mass (less freedom), 
 			//and less to the one that has less mass (more freedom)

@@ -1,6 +1,7 @@
 namespace JaltaRen.Bath {
 	using SagoTouch;
 	using UnityEngine;
+	using Touch = SagoTouch.Touch;
 
 	/// <summary>
 	/// Draggable item that is pulled toward the touch, sinks, floats in the tub foam, and raises

@@ -45,7 +45,10 @@ namespace JaltaRen.Bath
 			center.y += MathUtil.RandomSign() * UnityEngine.Random.value * SpreadY;
 
 			HoseSplashParticle particle = ParticlePool.Depool();
-			particle.Position = center;
+			// Depool can return nothing, which skips this particle.
+			if (particle) {
+				particle.Position = center;
+			}
 		}
 	}
 }

@@ -59,9 +59,10 @@ namespace JaltaRen.Bath {
 		}
 		private void CreateStreamParticle() {
 			var particle = ParticlePool.Depool();
+			if (!particle) { return; }
 			// Every particle checks only the head overlay collider; if no overlay is found, the
 			// particle skips collision.
-			particle.Collider = HeadColliderOverlay.Collider;
+			particle.Collider = HeadColliderOverlay ? HeadColliderOverlay.Collider : null;
 			particle.CollideAction = OnParticleCollide;
 			particle.FloorAction = OnParticleFloor;
 			particle.Position = Nozzle.Bottom;

@@ -1,5 +1,6 @@
 using SagoTouch;
 using UnityEngine;
+using Touch = SagoTouch.Touch;
 
 namespace JaltaRen.Dance {
 	/// <summary>

@@ -7,6 +7,7 @@ using SagoTouch;
 using SagoMesh;
 
 using JaltaRen.BabyPuppet;
+using Touch = SagoTouch.Touch;
 
 namespace JaltaRen.Diaper {
 	public class DiaperOverlay : BodyPartOverlay, ITouchAreaObserver {
@@ -107,6 +108,7 @@ namespace JaltaRen.Diaper {
 			float timer = Mathf.Epsilon;
 			DiaperAnimator.gameObject.transform.localScale = Vector3.zero;
 			DiaperAnimator.gameObject.SetActive(true);
+			DiaperStretchMesh.gameObject.SetActive(true);
 			// The scale stays zero during the wait and is set once after the loop.
 			while (timer <= scaleTime) {
 				timer += Time.deltaTime;

@@ -5,6 +5,7 @@ using UnityEngine;
 using JaltaRen.Activity;
 using JaltaRen.BabyPuppet;
 using SagoTouch;
+using Touch = SagoTouch.Touch;
 
 namespace JaltaRen.Diaper {
 

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using SagoTouch;
+using Touch = SagoTouch.Touch;
 
 namespace JaltaRen.Diaper {
 
@@ -45,7 +46,7 @@ namespace JaltaRen.Diaper {
 			Velocity = Vector2.zero;
 			// SceneController must be assigned in the prefab, or this throws.
 			Trashcan = SceneController.Trashcan;
-			Squash = 0f;
+			Squash = MeshContainer.position.y;
 			DiaperRenderer.GetComponent<MeshRenderer>().material = RegularMaterial;
 		}
 

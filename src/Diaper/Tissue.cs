@@ -1,6 +1,7 @@
 using UnityEngine;
 
 using SagoTouch;
+using Touch = SagoTouch.Touch;
 
 namespace JaltaRen.Diaper {
 

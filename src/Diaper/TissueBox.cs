@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using SagoTouch;
 using UnityEngine;
+using Touch = SagoTouch.Touch;
 
 namespace JaltaRen.Diaper
 {
@@ -126,9 +127,8 @@ namespace JaltaRen.Diaper
                     float rotationLimit = PullTissue.localScale.y * 20.0f ;
                     target = Mathf.Clamp( target, 5.0f - rotationLimit, -5.0f + rotationLimit ) ;
 
-                    // The step is based on the difference of magnitudes, so swinging from +10 to
-                    // -10 gives a step of zero.
-                    float angleDiff = Mathf.Abs( Mathf.Abs( target ) - Mathf.Abs( Rotation ) ) ;
+                    // The step is 40% of the gap to the target, whichever side the finger is on.
+                    float angleDiff = Mathf.Abs( target - Rotation ) ;
                     Rotation = Mathf.MoveTowards( Rotation, target, angleDiff * 0.4f ) ;
 
                     // At the bottom point the stretch is 1; 1 unit away it is 2, which releases a

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using SagoTouch;
 using UnityEngine;
+using Touch = SagoTouch.Touch;
 namespace JaltaRen.Diaper
 {
     /// <summary>
@@ -164,11 +165,11 @@ namespace JaltaRen.Diaper
                 DiaperSoundController.Instance.TrashcanClose() ;
             }
 
-            // Eases 40% of the remaining angle per frame; MoveTowards lands exactly on the target
-            // once the step is big enough.
+            // Eases 40% of the remaining angle per frame, at least 0.1 degrees, so MoveTowards
+            // lands exactly on the target.
             if( CurrentRotation != TargetRotation )
             {
-                float diff = Mathf.Abs( CurrentRotation - TargetRotation ) * RotationResponse ;
+                float diff = Mathf.Max( Mathf.Abs( CurrentRotation - TargetRotation ) * RotationResponse, 0.1f ) ;
                 float newRotation = Mathf.MoveTowards( CurrentRotation, TargetRotation, diff ) ;
 
                 float rotDiff = CurrentRotation ;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using SagoTouch;
+using Touch = SagoTouch.Touch;
 
 namespace JaltaRen.Dress
 {

@@ -1,6 +1,7 @@
 using JaltaRen.BabyPuppet;
 using SagoTouch;
 using UnityEngine;
+using Touch = SagoTouch.Touch;
 
 namespace JaltaRen.Drink {
     // A bottle on the table: dragged by the finger, given to the baby (released on the

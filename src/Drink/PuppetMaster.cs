@@ -208,6 +208,7 @@ namespace JaltaRen.Drink
                 SetMood    (bottle.Appeal);
                 SetTarget  (bottle);
                 SetBodyBehaviourByItem(bottle);
+                SetFaceBehaviour(DrinkEvent.OnPickupBottle);
                 NewBottleHasBeenTargeted = true;
             }
         }

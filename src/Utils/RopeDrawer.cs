@@ -56,8 +56,8 @@ namespace JaltaRen.Utils
         // Start is called before the first frame update
         void Start()
         {
-            // Returning here leaves LinePoints, Pins and Mesh unbuilt, and both update paths read
-            // them.
+            // Returning here leaves LinePoints, Pins and Mesh unbuilt, so both update paths skip
+            // the rope.
             if(StartAnchor == null || EndAnchor == null) 
             {
                 Debug.Log("Rope needs to be Anchored by a Start Transform and End Transform to be created!");
@@ -70,7 +70,7 @@ namespace JaltaRen.Utils
         // Update is called once per frame
         void Update()
         {
-            if (SelfManaged) 
+            if (SelfManaged && LinePoints != null) 
             {
                 UpdatePhysics();
                 UpdateLineVerts();
@@ -82,6 +82,7 @@ namespace JaltaRen.Utils
         /// </summary>
         public void UpdateRope() 
         {
+            if (LinePoints == null) return;
             UpdatePhysics();
             UpdateLineVerts();
         }
@@ -223,7 +224,8 @@ namespace JaltaRen.Utils
             mesh.vertices = LineVerts;
             mesh.triangles = tris;
 
-            mesh.Optimize();
+            // Only the index order is optimized: UpdateLineVerts rewrites the vertices in build order.
+            mesh.OptimizeIndexBuffers();
             mesh.RecalculateBounds();
 
             return mesh;
@@ -293,8 +295,8 @@ namespace JaltaRen.Utils
             /// Evaluate Extents of the rope
             var pointMinx = float.PositiveInfinity;
             var pointMinY = float.PositiveInfinity;
-            var pointMaxX = 0.0f;
-            var pointMaxY = 0.0f;
+            var pointMaxX = float.NegativeInfinity;
+            var pointMaxY = float.NegativeInfinity;
 
             for (var i = 0; i < LinePoints.Length; i++)
             {
@@ -383,8 +385,8 @@ namespace JaltaRen.Utils
                 var difference = (Slack - dist) / dist;
                 var delta = p1 - p2;
 
-                /// If the points are closer than the slack length we continue
-                if (difference > 0) 
+                /// If the points are closer than the slack length, or on top of each other, we continue
+                if (difference > 0 || dist == 0) 
                     continue;
 
                 /// If p1 is not anchored, then update its velocity

@@ -5,6 +5,7 @@ namespace JaltaRen.World
     using SagoTouch;
     using System;
     using UnityEngine;
+    using Touch = SagoTouch.Touch;
 
     /// <summary>
     /// World utensil.

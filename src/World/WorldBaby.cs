@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using JaltaRen.BabyPuppet;
 using SagoTouch;
 using UnityEngine;
+using Touch = SagoTouch.Touch;
 
 namespace JaltaRen.World {
     // A baby walking in the world: the hero walks with scene drags; any baby can be dragged by a finger

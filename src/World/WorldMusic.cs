@@ -161,8 +161,8 @@ namespace JaltaRen.World {
 
         protected virtual void Update() {
             // Any override setting suppresses all region-based mixing; tracks missing from the
-            // overrides are then driven to 0 below.
-            var settings = OverrideSettings;
+            // overrides are then driven to 0 below, in a copy, so the overrides stay as set.
+            var settings = new Dictionary<MusicTrackId, MusicTrackSetting>(OverrideSettings);
 
 
             Transform worldCameraTransform = WorldCameraTransform;

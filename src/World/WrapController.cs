@@ -182,6 +182,7 @@ namespace JaltaRen.World {
                         // display position was just recomputed.
                         i = 0;
                         yield return null;
+                        continue;
                     } else {
                         WrapImmediate(Items[i]);
 

@@ -23,7 +23,7 @@ namespace UnityEngine {
             foreach (var v in m_Vertices) b.Encapsulate(v);
             m_Bounds = b;
         }
-        public void Optimize() { }
+        public void OptimizeIndexBuffers() { }
     }
 
     public sealed class MeshFilter : Component {

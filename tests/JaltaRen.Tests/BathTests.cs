@@ -64,6 +64,15 @@ namespace JaltaRen.Tests {
 		}
 
 		[Fact]
+		public void J2_WithoutAHeadOverlayTheStreamFallsWithoutHitting() {
+			foreach (var overlay in All<HeadColliderOverlay>()) overlay.gameObject.SetActive(false);
+			Drag(Pos(One<HoseNozzle>()), new Vector2(0, 1));
+			Run("wait 1");
+			Assert.DoesNotContain(m_Lines, l => l.StartsWith("error:"));
+			Assert.NotEmpty(All<HoseStreamParticle>());
+		}
+
+		[Fact]
 		public void J3_SprayShowersWhileHeldTailsOffAfterAndHitsSplash() {
 			Drag(Pos(One<HoseNozzle>()), new Vector2(0, 1));
 			Run("wait 0.5");

@@ -111,6 +111,12 @@ namespace JaltaRen.Tests {
 			Near(0.1f, a.CurrentPosition.x);
 			Near(1.1f, b.CurrentPosition.x);
 
+			b.CurrentPosition = a.CurrentPosition;
+			a.ResetLinks();
+			a.SolveConstraints();
+			Near(0.1f, a.CurrentPosition.x);
+			Near(0.1f, b.CurrentPosition.x);
+
 			a.PinHere = true;
 			link.Tearable = true;
 			b.CurrentPosition = new Vector3(1.5f, 0, 0);

@@ -108,8 +108,10 @@ namespace JaltaRen.Tests {
 			var lid = Find<Trashcan>().Lid;
 			Run("down 4.2 -2.4", "wait 0.5");
 			Assert.Equal(290, lid.eulerAngles.z, 0);
+			Assert.Equal(Trashcan.States.Open, Find<Trashcan>().LidState);
 			Run("up", "wait 1");
 			Assert.True(lid.eulerAngles.z < 1 || lid.eulerAngles.z > 359);
+			Assert.Equal(Trashcan.States.Closed, Find<Trashcan>().LidState);
 			Assert.Equal(new[] { "sound: Trash Open", "sound: Trash Close" }, m_Lines.ToArray());
 		}
 

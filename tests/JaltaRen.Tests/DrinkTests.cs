@@ -102,7 +102,7 @@ namespace JaltaRen.Tests {
 			Assert.Equal(("OnPoke", "Idle"), (Face, Body));
 			Run("wait 1");
 			Hold("2.5", "3 -1");
-			Run("up", "wait 0.05", "tap 0 -1.1");
+			Run("wait 0.3", "up", "wait 0.05", "tap 0 -1.1");
 			Assert.Equal("OnDropBottle", Face);
 			Run("wait 0.5", "tap 0 -1.1");
 			Assert.Equal("OnPoke", Face);
