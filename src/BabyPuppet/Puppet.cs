@@ -94,12 +94,12 @@ namespace JaltaRen.BabyPuppet
 		
 		public BodyBehaviour BodyBehaviour
 		{
-			get { return (BodyBehaviour)BodyBehaviourController.ActiveBehaviour; }
+			get { return BodyBehaviourController.ActiveBehaviour; }
 		}
 		
 		public FaceBehaviour FaceBehaviour
 		{
-			get { return (FaceBehaviour)FaceBehaviourController.ActiveBehaviour; }
+			get { return FaceBehaviourController.ActiveBehaviour; }
 		}
 		
 		public FaceExpression FaceExpression
@@ -155,7 +155,7 @@ namespace JaltaRen.BabyPuppet
 					if (BodyBehaviours)
 					{
 						Destroy(m_BodyBehaviourController.gameObject);
-						m_BodyBehaviourController = BodyBehaviours as BodyBehaviourController;
+						m_BodyBehaviourController = BodyBehaviours;
 						m_BodyBehaviourController.Transform.parent = Transform;
 					}
 					m_BodyBehaviourController.Init();
@@ -176,7 +176,7 @@ namespace JaltaRen.BabyPuppet
 					if (FaceBehaviours)
 					{
 						Destroy(m_FaceBehaviourController.gameObject);
-						m_FaceBehaviourController = FaceBehaviours as FaceBehaviourController;
+						m_FaceBehaviourController = FaceBehaviours;
 						m_FaceBehaviourController.Transform.parent = Transform;
 					}
 					m_FaceBehaviourController.Init();	
