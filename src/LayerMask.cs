@@ -14,8 +14,8 @@ namespace JaltaRen
             get
             {
             	// The resource is loaded again on every access.
-            	var ci = Resources.Load("JaltaRen/ContentInfo", typeof(ContentInfo)) as ContentInfo;
-               	return ci.TagManager.Layers;
+            	var contentInfo = Resources.Load("JaltaRen/ContentInfo", typeof(ContentInfo)) as ContentInfo;
+               	return contentInfo.TagManager.Layers;
             }
         }
         

@@ -336,8 +336,8 @@ namespace JaltaRen.Activity
 			DismissArea.enabled = false;
 			var scaler = Continue.GetComponent<BounceScaleBehaviour>();
 			scaler.Trigger();
-			var ac = GetComponentInChildren<AudioSet>();
-			ac.Play("Tap");
+			var audioSet = GetComponentInChildren<AudioSet>();
+			audioSet.Play("Tap");
 			State = States.Fired;
 			if (Action == null) {
 				Debug.LogWarning("ContinueButton fired with no Action assigned", this);
@@ -427,7 +427,7 @@ namespace JaltaRen.Activity
 		protected virtual void OnDestroy()
 		{
 			// Clears the shared instance so the next Current read finds or makes a fresh one.
-			if (s_Current == this as ContinueButton) {
+			if (s_Current == this) {
 				s_Current = null;
 			}
 		}

@@ -36,7 +36,7 @@ namespace JaltaRen.Utils
         /// <returns>Path length</returns>
         public float PathLength()
         {
-            float fLength = 0.0f;
+            float length = 0.0f;
             // The length is the sum of 120 straight chords, which is never longer than the true
             // curve. step is a float so j / step divides as floats; integer division would give 0
             // until the last step.
@@ -46,11 +46,11 @@ namespace JaltaRen.Utils
             for (int j = 1; j <= step; j++)
             {
                 UnityEngine.Vector2 point = PathPoint(j / step);
-                fLength += UnityEngine.Vector2.Distance(lastPoint, point);
+                length += UnityEngine.Vector2.Distance(lastPoint, point);
                 lastPoint = point;
             }
 
-            return fLength;
+            return length;
         }
     }
 }
