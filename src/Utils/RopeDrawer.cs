@@ -108,7 +108,7 @@ namespace JaltaRen.Utils
                 LinePoints[i] = Vector2.Lerp(
                     Transform.InverseTransformPoint(StartAnchor.position), 
                     Transform.InverseTransformPoint(EndAnchor.position), 
-                    (float)i / (float)(LinePoints.Length - 1)
+                    (float)i / (LinePoints.Length - 1)
                 );
                 CurrentPositions[i] = LinePoints[i];
                 // Equal current and previous positions give every joint zero starting velocity.
@@ -122,8 +122,8 @@ namespace JaltaRen.Utils
             Pins[LinePoints.Length - 1] = EndAnchor;
 
             /// VERTICES
-            var VertexCount = ((LinePoints.Length - 1) * 4) + (LinePoints.Length * (CircleFidelity + 1));
-            LineVerts = new Vector3[VertexCount];
+            var vertexCount = ((LinePoints.Length - 1) * 4) + (LinePoints.Length * (CircleFidelity + 1));
+            LineVerts = new Vector3[vertexCount];
 
             /// RENDERING
             Mesh = CreateLineMesh(LinePoints.Length);
@@ -192,7 +192,7 @@ namespace JaltaRen.Utils
                     Vector2 vertPos = new Vector2();
                     // vIndex / CircleFidelity runs from 0 up to just under 1, so the rim never
                     // repeats its first vertex. With 16 the step is 22.5 degrees.
-                    var vertTheta = ((float)vIndex / (float)CircleFidelity) * 360 * Mathf.Deg2Rad;
+                    var vertTheta = ((float)vIndex / CircleFidelity) * 360 * Mathf.Deg2Rad;
                     vertPos.x = Mathf.Sin(vertTheta);
                     vertPos.y = Mathf.Cos(vertTheta);
 
@@ -269,7 +269,7 @@ namespace JaltaRen.Utils
                 for (int vIndex = 0; vIndex < CircleFidelity; vIndex++)
                 {
                     Vector2 vertPos = new Vector2();
-                    var vertTheta = ((float)vIndex / (float)CircleFidelity) * 360 * Mathf.Deg2Rad;
+                    var vertTheta = ((float)vIndex / CircleFidelity) * 360 * Mathf.Deg2Rad;
                     vertPos.x = Mathf.Sin(vertTheta);
                     vertPos.y = Mathf.Cos(vertTheta);
 
@@ -293,15 +293,15 @@ namespace JaltaRen.Utils
         private Bounds CalculateMeshBounds()
         {
             /// Evaluate Extents of the rope
-            var pointMinx = float.PositiveInfinity;
+            var pointMinX = float.PositiveInfinity;
             var pointMinY = float.PositiveInfinity;
             var pointMaxX = float.NegativeInfinity;
             var pointMaxY = float.NegativeInfinity;
 
             for (var i = 0; i < LinePoints.Length; i++)
             {
-                if (LinePoints[i].x < pointMinx)
-                    pointMinx = LinePoints[i].x;
+                if (LinePoints[i].x < pointMinX)
+                    pointMinX = LinePoints[i].x;
 
                 if (LinePoints[i].y < pointMinY)
                     pointMinY = LinePoints[i].y;
@@ -314,7 +314,7 @@ namespace JaltaRen.Utils
             }
 
             /// Create Offsets for Thickness
-            var offsettedMinX = pointMinx - Thickness;
+            var offsettedMinX = pointMinX - Thickness;
             var offsettedMinY = pointMinY - Thickness;
             // The width is (max - min) + 2*Thickness. For x from 2 to 5 with Thickness 0.5, min
             // becomes 1.5, the width 4 and the centre 3.5.
@@ -392,15 +392,14 @@ namespace JaltaRen.Utils
                 /// If p1 is not anchored, then update its velocity
                 if (!p1_isAnchored) 
                 {
-                    // The Vector3 converts implicitly to Vector2, dropping z.
-                    Vector2 force1 = new Vector3(delta.x * coefficient * difference, delta.y * coefficient * difference, 0);
+                    Vector2 force1 = new Vector2(delta.x * coefficient * difference, delta.y * coefficient * difference);
                     CurrentPositions[i] += force1;
                 }
                 
                 ///If p2 is not anchored, then update its velocity
                 if (!p2_isAnchored)
                 {
-                    Vector2 force2 = new Vector3(delta.x * coefficient * difference, delta.y * coefficient * difference, 0);
+                    Vector2 force2 = new Vector2(delta.x * coefficient * difference, delta.y * coefficient * difference);
                     CurrentPositions[i + 1] -= force2;
                 }
             }
