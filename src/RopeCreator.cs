@@ -33,15 +33,12 @@ namespace JaltaRen
 		{
 			transform.position = StartTransform.position;
 		 
-			Transform startTransform = StartTransform;
-			Transform endTransform = TargetTransform;
- 
 			SagoPointMass currentMass = null;
 			for(int i = 0; i < RopeSegments; i ++)
 			{
 				// Masses are spread evenly from start to target; with 5 segments they sit at 0,
 				// 0.25, 0.5, 0.75 and 1 of the way. One segment divides by zero here.
-				Vector3 nextPos = Vector3.Lerp(startTransform.position, endTransform.position, i / ((float)RopeSegments - 1));
+				Vector3 nextPos = Vector3.Lerp(StartTransform.position, TargetTransform.position, i / ((float)RopeSegments - 1));
 				SagoPointMass nextMass = PhysicsController.CreatePointMass(null);	
 				nextMass.Transform.parent = transform;
 		 
@@ -51,7 +48,7 @@ namespace JaltaRen
 					currentMass.Transform.position = nextPos;
 					// The first mass is always pinned to the start; the last is pinned to the
 					// target only if AttachEndpoint is set.
-					currentMass.PinTo(startTransform);
+					currentMass.PinTo(StartTransform);
 					currentMass.Initialize(PhysicsController);
 				}
 				else
