@@ -30,17 +30,17 @@ namespace UnityEngine {
             foreach (var body in Object.FindObjectsOfType<Rigidbody2D>()) if (body) body.Step(dt);
 
             var cs = Colliders(~0);
-            var rects = new (bool, Vector2, Vector2)[cs.Count];
-            for (int i = 0; i < cs.Count; i++) { Vector2 a, b; bool ok = cs[i].GetWorldRect(out a, out b); rects[i] = (ok, a, b); }
+            var rects = new (bool ok, Vector2 min, Vector2 max)[cs.Count];
+            for (int i = 0; i < cs.Count; i++) { Vector2 min, max; bool ok = cs[i].GetWorldRect(out min, out max); rects[i] = (ok, min, max); }
             var now = new HashSet<(Collider2D, Collider2D)>();
             var enters = new List<(Collider2D, Collider2D)>();
             for (int i = 0; i < cs.Count; i++) {
                 for (int j = i + 1; j < cs.Count; j++) {
                     Collider2D a = cs[i], b = cs[j];
                     if (!a.isTrigger && !b.isTrigger) continue;
-                    if (!rects[i].Item1 || !rects[j].Item1) continue;
-                    if (rects[i].Item2.x > rects[j].Item3.x || rects[i].Item3.x < rects[j].Item2.x
-                        || rects[i].Item2.y > rects[j].Item3.y || rects[i].Item3.y < rects[j].Item2.y) continue;
+                    if (!rects[i].ok || !rects[j].ok) continue;
+                    if (rects[i].min.x > rects[j].max.x || rects[i].max.x < rects[j].min.x
+                        || rects[i].min.y > rects[j].max.y || rects[i].max.y < rects[j].min.y) continue;
                     Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
                     if (!ra && !rb || ra && ra == rb) continue;
                     now.Add((a, b));
