@@ -26,7 +26,7 @@ namespace UnityEngine {
         internal virtual bool GetWorldRect(out Vector2 min, out Vector2 max) { min = max = Vector2.zero; return false; }
         internal virtual bool ContainsPoint(Vector2 p) { return false; }
 
-        internal static void Rect(Vector3[] pts, out Vector2 min, out Vector2 max) {
+        internal static void BoundingRect(Vector3[] pts, out Vector2 min, out Vector2 max) {
             min = max = pts[0];
             foreach (var p in pts) { min = Vector2.Min(min, p); max = Vector2.Max(max, p); }
         }
@@ -39,7 +39,7 @@ namespace UnityEngine {
         internal override bool GetWorldRect(out Vector2 min, out Vector2 max) {
             Vector2 h = m_Size * 0.5f, o = offset;
             var t = transform;
-            Rect(new[] {
+            BoundingRect(new[] {
                 t.TransformPoint(o + new Vector2(-h.x, -h.y)), t.TransformPoint(o + new Vector2(h.x, -h.y)),
                 t.TransformPoint(o + new Vector2(-h.x, h.y)), t.TransformPoint(o + new Vector2(h.x, h.y)) }, out min, out max);
             return true;
@@ -76,7 +76,7 @@ namespace UnityEngine {
             if (m_Points.Length == 0) return false;
             var pts = new Vector3[m_Points.Length];
             for (int i = 0; i < pts.Length; i++) pts[i] = transform.TransformPoint(m_Points[i] + offset);
-            Rect(pts, out min, out max);
+            BoundingRect(pts, out min, out max);
             return true;
         }
     }
