@@ -82,7 +82,7 @@ namespace UnityEngine {
             if (s_Defer == 0) foreach (var b in s_Behaviours.ToArray()) if (!b.m_Awoken) Refresh(b);
         }
 
-        static void Started(MonoBehaviour b) {
+        static void StartOnce(MonoBehaviour b) {
             if (b.m_Started) return;
             b.m_Started = true;
             if (Send(b, "Start") is System.Collections.IEnumerator e) b.StartCoroutine(e);
@@ -90,7 +90,7 @@ namespace UnityEngine {
         static void Phase(string name) {
             foreach (var b in s_Behaviours.ToArray()) {
                 if (!b.m_On) continue;
-                Started(b);
+                StartOnce(b);
                 if (b.m_On) Send(b, name);
             }
         }
@@ -98,7 +98,7 @@ namespace UnityEngine {
         internal static void Step() {
             s_Frame++;
             Input.Latch();
-            foreach (var b in s_Behaviours.ToArray()) if (b.m_On) Started(b);
+            foreach (var b in s_Behaviours.ToArray()) if (b.m_On) StartOnce(b);
             Phase("FixedUpdate");
             Physics2D.Simulate(Time.fixedDeltaTime);
             Phase("Update");
