@@ -30,7 +30,7 @@ namespace UnityEngine {
                     ey = (float)Math.Atan2(m02, m22);
                     ez = (float)Math.Atan2(m10, m11);
                 } else {
-                    ex = m12 < 0 ? (float)Math.PI / 2 : -(float)Math.PI / 2;
+                    ex = m12 < 0 ? Mathf.PI / 2 : -Mathf.PI / 2;
                     ey = (float)Math.Atan2(-m20, m00);
                     ez = 0;
                 }
