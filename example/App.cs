@@ -126,7 +126,7 @@ namespace JaltaRen.Example {
 				.Append(" at ").Append(Value(t.position, 0)).Append(" scale ").Append(Value(t.localScale, 0)).Append('\n');
 			foreach (Component c in t.GetComponents<Component>()) {
 				if (c is Transform) continue;
-				bool off = c is Behaviour && !((Behaviour)c).enabled;
+				bool off = c is Behaviour b && !b.enabled;
 				sb.Append(pad).Append("  - ").Append(c.GetType().Name).Append(off ? " (disabled)" : "").Append(Fields(c, 0)).Append('\n');
 			}
 			for (int i = 0; i < t.childCount; i++) DumpObject(sb, t.GetChild(i), pad + "  ");
@@ -152,15 +152,15 @@ namespace JaltaRen.Example {
 		}
 
 		static string Value(object v, int depth) {
-			if (v is Object) return (Object)v ? ((Object)v).name : "null";
+			if (v is Object o) return o ? o.name : "null";
 			if (v == null) return "null";
 			if (v is string) return "\"" + v + "\"";
-			if (v is float) return ((float)v).ToString("0.###", CultureInfo.InvariantCulture);
-			if (v is Vector3) { var p = (Vector3)v; return "(" + Value(p.x, 0) + ", " + Value(p.y, 0) + ", " + Value(p.z, 0) + ")"; }
-			if (v is Vector2) { var p = (Vector2)v; return "(" + Value(p.x, 0) + ", " + Value(p.y, 0) + ")"; }
-			if (v is IEnumerable) {
+			if (v is float f) return f.ToString("0.###", CultureInfo.InvariantCulture);
+			if (v is Vector3 v3) return "(" + Value(v3.x, 0) + ", " + Value(v3.y, 0) + ", " + Value(v3.z, 0) + ")";
+			if (v is Vector2 v2) return "(" + Value(v2.x, 0) + ", " + Value(v2.y, 0) + ")";
+			if (v is IEnumerable list) {
 				var items = new List<string>();
-				foreach (object item in (IEnumerable)v) items.Add(Value(item, depth));
+				foreach (object item in list) items.Add(Value(item, depth));
 				return "[" + string.Join(", ", items) + "]";
 			}
 			Type type = v.GetType();
