@@ -215,11 +215,11 @@ namespace JaltaRen.Dress
         /// </summary>
         private void OnSelectBaby(DressMenuBaby baby)
         {
-            foreach (DressMenuBaby b in MenuJaltaRen)
+            foreach (DressMenuBaby menuBaby in MenuJaltaRen)
             {
-                if (b != baby)
+                if (menuBaby != baby)
                 {
-                    b.Neutralize();
+                    menuBaby.Neutralize();
                 }
             }
             
