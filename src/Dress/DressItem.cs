@@ -449,7 +449,7 @@ namespace JaltaRen.Dress
 
 		protected Vector2 WorldPointForTouch(Touch touch)
 		{
-			return (Vector2) TouchArea.Camera.ScreenToWorldPoint(touch.Position);
+			return TouchArea.Camera.ScreenToWorldPoint(touch.Position);
 		}
 	}
 }

@@ -107,14 +107,14 @@ namespace JaltaRen.Dress
             	
                 // Added again on every enable, while OnSelectBaby removes it. The babies are made
                 // selectable again here because selection turned that off.
-                TouchDispatcher.Instance.Add((ISingleTouchObserver)this, 0, true);
+                TouchDispatcher.Instance.Add(this, 0, true);
                 SetJaltaRenSelectable(true);
             }
         }
         
         private void OnDisable()
         {
-            TouchDispatcher.Instance.Remove((ISingleTouchObserver)this);
+            TouchDispatcher.Instance.Remove(this);
         }
 
         private void Start()

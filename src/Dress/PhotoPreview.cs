@@ -114,7 +114,7 @@ public class PhotoPreview : MonoBehaviour, SagoTouch.ITouchAreaObserver
         {
             float t = Mathf.Clamp01((Time.time - WipeStartTime) / WipeDuration);
             // A Back ease overshoots, so the photo can pass slightly beyond either end.
-            Position = (Vector2) SagoEasing.Back.EaseInOut(RevealPosition, WipePosition, t);
+            Position = SagoEasing.Back.EaseInOut(RevealPosition, WipePosition, t);
 
             if (t == 1f)
             {
