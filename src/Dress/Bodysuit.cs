@@ -163,11 +163,11 @@ namespace JaltaRen.Dress
             {
                 Prop.OnAttach();
             }
-            DressMenuBaby dmb = GetComponentInParent<DressMenuBaby>();
+            DressMenuBaby menuBaby = GetComponentInParent<DressMenuBaby>();
             // Robin is detected from the DressMenuBaby parent when present. Otherwise the active
             // baby chosen for the activity is used.
-            bool IsRobinInDressScene = (dmb != null && dmb.BabyName == BabyPuppet.BabyName.Robin) || (dmb == null && ActivityBabyChooser.ActiveBaby == BabyName.Robin);
-            if (IsRobinInDressScene && MeshFilter != null && AttachMesh != null)
+            bool isRobin = (menuBaby != null && menuBaby.BabyName == BabyPuppet.BabyName.Robin) || (menuBaby == null && ActivityBabyChooser.ActiveBaby == BabyName.Robin);
+            if (isRobin && MeshFilter != null && AttachMesh != null)
             {
                 MeshFilter.sharedMesh = AttachMesh;
             }

@@ -68,10 +68,10 @@ namespace JaltaRen.Dress
                     Nose.Renderer.enabled = value;
                 }
                 // Special case for Robin, the mouth follows the nose
-                DressOutfitApplier doa = GetComponentInParent<DressOutfitApplier>();
-                if (doa != null)
+                DressOutfitApplier outfitApplier = GetComponentInParent<DressOutfitApplier>();
+                if (outfitApplier != null)
                 {
-                    BabyName babyName = doa.BabyName;
+                    BabyName babyName = outfitApplier.BabyName;
                     // Robin's mouth is toggled together with the nose, so hiding the nose also
                     // hides the mouth.
                     if (babyName == BabyName.Robin)

@@ -24,10 +24,10 @@ namespace JaltaRen.Dress
 
 		private void UpdateStencilRef(DressItemSocket socket) {
 			DressOutfitApplier outfitApplier = socket.GetComponentInParent<DressOutfitApplier>();
-			Head baby = outfitApplier.GetComponentInChildren<Head>();
-			MeshRenderer babyRenderer = baby.GetComponentInChildren<MeshRenderer> ();
+			Head head = outfitApplier.GetComponentInChildren<Head>();
+			MeshRenderer headRenderer = head.GetComponentInChildren<MeshRenderer> ();
 			// Copies the baby head's stencil ref so the hat is masked with that baby's head bit.
-			int maskID = babyRenderer.material.GetInt ("_Ref");
+			int maskID = headRenderer.material.GetInt ("_Ref");
 			MeshRenderer.sharedMaterial = MaskedMaterial;
 			// Write and read masks both use the same value, so the hat tests and writes only that
 			// bit.
