@@ -19,22 +19,20 @@ namespace JaltaRen.Dress
 
         private Vector2 CalculateYesOffset(float t)
         {
-            float x = 0.75f; // Wiggles in cm
+            float amplitude = 0.75f; // Wiggles in cm
             float hz = 2.5f; // Wiggles per second
             float bump = SagoEasing.Sine.EaseInOut(0, 1, t);
             // The nod grows with mood times panic; at full strength it swings ±0.75 up and down,
             // 2.5 times per second.
-            Vector2 s = bump * x * Mathf.Sin(hz * 2 * Mathf.PI * Time.time) * Vector2.up;
-            return s;
+            return bump * amplitude * Mathf.Sin(hz * 2 * Mathf.PI * Time.time) * Vector2.up;
         }
         
         private Vector2 CalculateNoOffset(float t)
         {
-            float x = 1.5f; // Wiggles in cm
+            float amplitude = 1.5f; // Wiggles in cm
             float hz = 3f; // Wiggles per second
             float bump = SagoEasing.Sine.EaseInOut(0, 1, t);
-            Vector2 s = bump * x * Mathf.Sin(hz * 2 * Mathf.PI * Time.time) * Vector2.right;
-            return s;
+            return bump * amplitude * Mathf.Sin(hz * 2 * Mathf.PI * Time.time) * Vector2.right;
         }
     }
 }
