@@ -175,7 +175,7 @@ namespace JaltaRen.Dress {
 
         private DressItemSocket TestItemAgainstSockets(DressItem item, List<DressItemSocket> sockets) {
             DressItemSocket closestSocket = null;
-            float closestDistance = float.PositiveInfinity;
+            float closestSqrDistance = float.PositiveInfinity;
             float sqrSpeed = item.Velocity.sqrMagnitude;
 
             foreach(DressItemSocket socket in sockets) {
@@ -196,11 +196,11 @@ namespace JaltaRen.Dress {
                 }
 
                 // On an equal distance, the later socket in the list wins.
-                if(sqrDistance > closestDistance) {
+                if(sqrDistance > closestSqrDistance) {
                     continue;
                 }
 
-                closestDistance = sqrDistance;
+                closestSqrDistance = sqrDistance;
                 closestSocket = socket;
             }
 
