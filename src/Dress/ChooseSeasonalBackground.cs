@@ -20,17 +20,17 @@ namespace JaltaRen.Dress
         #region Methods
         public void Enable()
         {
-            foreach( var obj in SeasonObjects )
+            foreach( var seasonObject in SeasonObjects )
             {
-                obj.SetActive( true ) ;
+                seasonObject.SetActive( true ) ;
             }
         }
 
         public void Disable()
         {
-            foreach( var obj in SeasonObjects )
+            foreach( var seasonObject in SeasonObjects )
             {
-                obj.SetActive( false ) ;
+                seasonObject.SetActive( false ) ;
             }
         }
         #endregion Methods
