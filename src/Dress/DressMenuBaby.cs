@@ -148,7 +148,7 @@ namespace JaltaRen.Dress
 			Puppet.FaceAnimator.AudioAnimator.Unmute();
 		}
 
-		// BabyPuppetObserver
+		// IPuppetObserver
 
 		public void OnBodyBehaviourComplete(BodyBehaviour behaviour)
 		{
