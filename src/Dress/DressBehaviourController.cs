@@ -82,8 +82,8 @@ namespace JaltaRen.Dress {
             SetTarget(null);
 
             if(CanChangeFaceBehaviour) {
-                // The mood is raised to at least 2 before flipping.
-                Puppet.SetMood(Mathf.Max(2, (int)item.Appeal));
+                // The mood is raised to at least Neutral before flipping.
+                Puppet.SetMood(Mathf.Max((int)MoodKey.Neutral, (int)item.Appeal));
                 Puppet.FlipMood();
                 SetFaceBehaviour(DressEvent.OnDiscardItem);
             }
