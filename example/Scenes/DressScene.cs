@@ -69,9 +69,9 @@ namespace JaltaRen.Example {
 			Rig.Face<DressFaceBehaviour>(baby, "OnDiscardItem", 1.5f);
 			Rig.Face<FollowFaceBehaviour>(baby, "OnPoke", 1);
 			// The head's stencil bit, as its material asset has it (the menu sets its own).
-			var head = baby.GetComponentInChildren<Head>(true).GetComponent<MeshRenderer>().sharedMaterial;
-			head.SetInt("_Ref", 1 << index);
-			head.SetInt("_WriteMask", 1 << index);
+			var headMaterial = baby.GetComponentInChildren<Head>(true).GetComponent<MeshRenderer>().sharedMaterial;
+			headMaterial.SetInt("_Ref", 1 << index);
+			headMaterial.SetInt("_WriteMask", 1 << index);
 			var root = baby.transform.Find("BabyRoot");
 			var outfit = root.gameObject.AddComponent<DressOutfitApplier>();
 			outfit.BabyName = baby.GetComponent<ActivityBabyChooser>().Name;
