@@ -21,7 +21,7 @@ namespace JaltaRen.Tests {
 		static string PoseName { get { return Adapter.CurrentPose ? Adapter.CurrentPose.name : null; } }
 
 		[Fact]
-		public void D1_IntroShowsOneItemPerStashSixTenthsOfASecondApart() {
+		public void IntroShowsOneItemPerStashSixTenthsOfASecondApart() {
 			Run("wait 0.05");
 			Assert.Equal(new[] { 1, 0, 0 }, Stashes.Select(s => s.GetComponentsInChildren<DanceItem>().Length));
 			Run("wait 0.6");
@@ -31,7 +31,7 @@ namespace JaltaRen.Tests {
 		}
 
 		[Fact]
-		public void D2_TapSoundsNotesSendsBubblesUpAndStrikesThePose() {
+		public void TapSoundsNotesSendsBubblesUpAndStrikesThePose() {
 			Run("wait 1.5");
 			var item = Stashes.Select(s => s.GetComponentInChildren<DanceItem>()).First(i => i.Notes.Length > 1);
 			At("tap", item.transform.position);
@@ -52,7 +52,7 @@ namespace JaltaRen.Tests {
 		}
 
 		[Fact]
-		public void D3_ThrownItemIsReplacedByTheStashsNextOneAndADroppedOneStays() {
+		public void ThrownItemIsReplacedByTheStashsNextOneAndADroppedOneStays() {
 			Run("wait 1.5");
 			var thrown = Shown(0);
 			var items = Stashes[0].GetComponentsInChildren<DanceItem>(true);
@@ -71,7 +71,7 @@ namespace JaltaRen.Tests {
 		}
 
 		[Fact]
-		public void D4_PokeDancesOneStepThroughTheMovesThenTheBabyRests() {
+		public void PokeDancesOneStepThroughTheMovesThenTheBabyRests() {
 			Vector2 torso = Object.FindObjectOfType<Torso>().transform.position;
 			At("tap", torso);
 			Run("wait 0.1");
@@ -95,7 +95,7 @@ namespace JaltaRen.Tests {
 		}
 
 		[Fact]
-		public void D5_HomeButtonLeadsToDressMenu() {
+		public void HomeButtonLeadsToDressMenu() {
 			Run("wait 0.5");
 			At("tap", GameObject.Find("HomeButton").transform.position);
 			Run("wait 2");

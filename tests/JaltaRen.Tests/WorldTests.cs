@@ -41,7 +41,7 @@ namespace JaltaRen.Tests {
 		static float[] Volumes { get { return new[] { Volume(Track.Main), Volume(Track.Outdoor), Volume(Track.Dance) }; } }
 
 		[Fact]
-		public void W1_FromMenuThePickedBabyLeadsTheShuffledWorldUnderTheCameraWithItsMusic() {
+		public void FromMenuThePickedBabyLeadsTheShuffledWorldUnderTheCameraWithItsMusic() {
 			Start("Menu", BabyName.Robin, 0.5f);
 			Pick("Button_Jack");
 			Assert.Equal(1, Count("scene: Menu -> World"));
@@ -54,7 +54,7 @@ namespace JaltaRen.Tests {
 		}
 
 		[Fact]
-		public void W2_DragWalksTheHeroTheCameraFollowsAndTheWorldWrapsAroundIt() {
+		public void DragWalksTheHeroTheCameraFollowsAndTheWorldWrapsAroundIt() {
 			Start("World", BabyName.Jack, 0.5f);
 			var hero = WorldBaby.Hero;
 			Drag(12, 2);
@@ -74,7 +74,7 @@ namespace JaltaRen.Tests {
 		}
 
 		[Fact]
-		public void W3_ABabyHeldByTheFingerIsDraggedAndTheHeroStays() {
+		public void ABabyHeldByTheFingerIsDraggedAndTheHeroStays() {
 			Start("World", BabyName.Jack, 0.5f);
 			var harvey = Baby(BabyName.Harvey);
 			Run(At("down", 11, 1), At("move", 9.5f, 1), "wait 0.5");
@@ -88,7 +88,7 @@ namespace JaltaRen.Tests {
 		}
 
 		[Fact]
-		public void W4_AUtensilSwingsWhenTouchedOrBumpedClinksAndSettles() {
+		public void AUtensilSwingsWhenTouchedOrBumpedClinksAndSettles() {
 			Start("World", BabyName.Jack, 0.5f);
 			Transform art = GameObject.Find("Spoon Art").transform;
 			Run(At("down", 14, 2), At("move", 14.8f, 2), "wait 0.5", "up");
@@ -102,7 +102,7 @@ namespace JaltaRen.Tests {
 		}
 
 		[Fact]
-		public void W4_ABumpFromTheRightPushesAwayAlsoWhenTiltedClockwise() {
+		public void ABumpFromTheRightPushesAwayAlsoWhenTiltedClockwise() {
 			Start("World", BabyName.Jack, 0.5f);
 			Run("wait 2");
 			Transform spoon = GameObject.Find("Spoon").transform;
@@ -114,7 +114,7 @@ namespace JaltaRen.Tests {
 		}
 
 		[Fact]
-		public void W5_TheMusicCrossfadesBetweenRegionsAsTheCameraTravels() {
+		public void TheMusicCrossfadesBetweenRegionsAsTheCameraTravels() {
 			Start("World", BabyName.Jack, 0.5f);
 			Assert.Equal(new[] { 1f, 0, 0 }, Volumes);
 			Drag(5.5f, 12.5f);
@@ -127,7 +127,7 @@ namespace JaltaRen.Tests {
 		}
 
 		[Fact]
-		public void W6_BabySoundsFadeWithTheGapOffScreen() {
+		public void BabySoundsFadeWithTheGapOffScreen() {
 			Start("World", BabyName.Jack, 0.5f);
 			Run(At("down", 11, 1), At("move", 17.2f, 1), "wait 0.5", "up");
 			int giggles = Count("sound: Harvey Giggle");
@@ -139,7 +139,7 @@ namespace JaltaRen.Tests {
 		}
 
 		[Fact]
-		public void W7_W8_ASecondVisitFindsTheBabiesWhereTheyWereLeftUnlessHomeWasTapped() {
+		public void ASecondVisitFindsTheBabiesWhereTheyWereLeftUnlessHomeWasTapped() {
 			Start("Menu", BabyName.Robin, 0.5f);
 			Pick("Button_Jack");
 			Drag(CameraX + 2, CameraX - 2);
