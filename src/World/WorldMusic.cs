@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Uni = System.Linq;
 using System;
 using SagoDebug;
 
@@ -86,7 +85,7 @@ namespace JaltaRen.World {
 
                     if (s_Current == null)
                     {
-                        GameObject root = GameObject.Instantiate(Resources.Load<GameObject>("World/Music")) as GameObject;
+                        GameObject root = GameObject.Instantiate(Resources.Load<GameObject>("World/Music"));
                         root.name = "Music";
                         DontDestroyOnLoad(root);
                         s_Current = root.GetComponent<WorldMusic>();
@@ -180,9 +179,9 @@ namespace JaltaRen.World {
                     // Half the fade distance extends past each edge, so the fade runs from half
                     // outside to half inside. With edges at 10 and 30 and FadeDistance 6, the
                     // region spans 7 to 33 and is at full level from 13 to 27.
-                    float fadeDistance = region.FadeDistance * 0.5f;
-                    float leftX = region.LeftEdge.position.x - fadeDistance;
-                    float rightX = region.RightEdge.position.x + fadeDistance;
+                    float halfFadeDistance = region.FadeDistance * 0.5f;
+                    float leftX = region.LeftEdge.position.x - halfFadeDistance;
+                    float rightX = region.RightEdge.position.x + halfFadeDistance;
                     // A region whose left bound lies right of its right bound spans the wrap seam,
                     // and the camera is inside it when it is beyond either bound.
                     bool isOverTheTop = leftX > rightX;
@@ -257,9 +256,9 @@ namespace JaltaRen.World {
             }
 
             // Ensure there is an entry for every TrackId, defaulting to 0 if no setting has been assigned
-            foreach (var trackId in Enum.GetValues(typeof(MusicTrackId))) {
-                if (!settings.ContainsKey((MusicTrackId)trackId)) {
-                    settings.Add((MusicTrackId)trackId, new MusicTrackSetting((MusicTrackId)trackId, 0f));
+            foreach (MusicTrackId trackId in Enum.GetValues(typeof(MusicTrackId))) {
+                if (!settings.ContainsKey(trackId)) {
+                    settings.Add(trackId, new MusicTrackSetting(trackId, 0f));
                 }
             }
 
