@@ -226,7 +226,7 @@ namespace JaltaRen.World
 
             // Atan2(x, -y) measures the angle from straight down below the pivot. A local offset
             // of (1, -1) gives 45°, and (0, -1) gives 0°.
-            float angleOld = Mathf.Rad2Deg*Mathf.Atan2(offset.x,
+            float angleNew = Mathf.Rad2Deg*Mathf.Atan2(offset.x,
                                                        -offset.y);
 
             float angleOff = Mathf.Rad2Deg*Mathf.Atan2(TouchOffset.x,
@@ -236,7 +236,7 @@ namespace JaltaRen.World
             // point, both in local space, so the utensil turns until the grabbed spot sits under
             // the finger again. A 10° gap adds 8.75, and 0.9 then trims the result; this happens
             // once per move event, not per frame.
-            AngularVelocity += (angleOld - angleOff)*0.875f;
+            AngularVelocity += (angleNew - angleOff)*0.875f;
             AngularVelocity *= 0.900f;
         }
 

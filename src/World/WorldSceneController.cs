@@ -251,8 +251,7 @@ namespace JaltaRen.World {
 
         public override bool OnTouchBegan(SagoTouch.Touch touch)
         {
-            var ret = true;
-            return ret;
+            return true;
         }
 
         public override void OnTouchMoved(SagoTouch.Touch touch)
@@ -316,8 +315,8 @@ namespace JaltaRen.World {
                 shuffledXs[j] = t;
             }
             for (int i = 0; i < WorldBaby.All.Count; i++) {
-                var b = WorldBaby.All[i];
-                b.Position = new Vector3(shuffledXs[i], b.Position.y, b.Position.z);
+                var baby = WorldBaby.All[i];
+                baby.Position = new Vector3(shuffledXs[i], baby.Position.y, baby.Position.z);
             }
 
             // The camera snaps to the hero, whose x has likely moved.

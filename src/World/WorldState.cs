@@ -110,12 +110,12 @@ namespace JaltaRen.World {
         /// missing and when null was stored.
         /// </summary>
         public System.Object Restore(string key, bool remove = true) {
-            System.Object obj;
-            if (SaveData.TryGetValue(key, out obj)) {
+            System.Object value;
+            if (SaveData.TryGetValue(key, out value)) {
                 if (remove) {
                     SaveData.Remove(key);
                 }
-                return obj;
+                return value;
             } else {
                 return null;
             }
