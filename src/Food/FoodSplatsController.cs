@@ -75,11 +75,10 @@ namespace JaltaRen.Food
                 FacePartSocket socket = splat.Value;
                 Vector3 position = socket.Transform.position;
                 FoodSplat foodSplat = splat.Key;
-                Vector3 temp = position;
                 // A fixed depth keeps every splat on one layer over the face, whatever depth the
                 // socket has.
-                temp.z = 0.113f;
-                foodSplat.Transform.position = temp;
+                position.z = 0.113f;
+                foodSplat.Transform.position = position;
                 // Counter-rotates against the overlay's z angle, overwriting the random angle set
                 // at creation.
                 foodSplat.Transform.eulerAngles = -Vector3.forward * FaceFoodOverlay.Transform.eulerAngles.z;
@@ -127,16 +126,16 @@ namespace JaltaRen.Food
 
             foreach (KeyValuePair<FoodSplat, FacePartSocket> splat in FoodSplats)
             {
-                FoodSplat key = splat.Key;
-                Vector2 position = key.Transform.position;
+                FoodSplat foodSplat = splat.Key;
+                Vector2 position = foodSplat.Transform.position;
                 // Splats already shrinking are skipped so one wipe does not start a second
                 // coroutine on the same splat.
-                if (!key.IsBeingCleaned && Vector2.Distance(towel.Transform.position, position) <= radius)
+                if (!foodSplat.IsBeingCleaned && Vector2.Distance(towel.Transform.position, position) <= radius)
                 {
-                    StartCoroutine(CleanupSplat(key));
+                    StartCoroutine(CleanupSplat(foodSplat));
                     // Each touched splat tints the towel a little, so wiping many splats darkens
                     // it step by step.
-                    towel.AddFoodStain(key.MeshRenderer.material.color);
+                    towel.AddFoodStain(foodSplat.MeshRenderer.material.color);
                     FoodSoundController.Instance.CleanedFaceSplat();
                 }
             }

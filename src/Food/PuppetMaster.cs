@@ -34,7 +34,7 @@ namespace JaltaRen.Food
         {
             get 
             {
-                // Mouth opens only while wanting food and at Low mood or at Positive and above.
+                // Mouth opens only while wanting food and at Low mood or at High and above.
                 return Puppet.FaceBehaviour.name == "WantFood" && (Puppet.Mood >= MoodKey.High || Puppet.Mood == MoodKey.Low);
             }
         }
@@ -132,20 +132,20 @@ namespace JaltaRen.Food
 
         public void ReactToFood(FoodBlob foodBlob) 
         {
-            int mood = (int)foodBlob.BowlController.FoodMood;
+            MoodKey mood = foodBlob.BowlController.FoodMood;
             // Hungry sets a reach body, which the branch below may replace with idle.
-            Puppet.Mood = (MoodKey)mood;
+            Puppet.Mood = mood;
 
-            // Mood 0 means the food is refused; above 2 the baby reaches, otherwise it stays
+            // VeryLow means the food is refused; above Neutral the baby reaches, otherwise it stays
             // idle-bodied.
-            if (mood == 0) 
+            if (mood == MoodKey.VeryLow) 
             {
                 Wary(foodBlob.Transform);
             } 
             else 
             {
                 Hungry(foodBlob.Transform);
-                if (mood > 2) 
+                if (mood > MoodKey.Neutral) 
                 {
                     Puppet.SetBodyBehaviour<ReachBodyBehaviour>();
                 } 

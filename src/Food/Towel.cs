@@ -95,9 +95,9 @@ namespace JaltaRen.Food
         public void Initialize(Touch touch) 
         {
             Touch = touch;
-            Color temp = TowelStain.material.color;
+            Color color = TowelStain.material.color;
             // A new towel starts with a fully transparent stain.
-            TowelStain.material.color = new Color(temp.r, temp.g, temp.b, 0f);
+            TowelStain.material.color = new Color(color.r, color.g, color.b, 0f);
         }
 
         public void AddFoodStain(Color color) 

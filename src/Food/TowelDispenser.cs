@@ -148,7 +148,7 @@ namespace JaltaRen.Food
 
         private void CreateTowel() 
         {
-            GameObject towelObject = (GameObject)Instantiate(TowelPrefab);
+            GameObject towelObject = Instantiate(TowelPrefab);
             towelObject.SetActive(true);
             Towel towel = towelObject.GetComponent<Towel>();
             towel.Transform.parent = Transform;
@@ -164,8 +164,7 @@ namespace JaltaRen.Food
             Touch = null;
             Stretch = 0f;
             TargetStretch = StartStretch;
-            Vector3 vector = new Vector3(TowelStretcher.position.x, TopTransform.position.y, TowelStretcher.position.z);
-            TowelStretcher.position = vector;
+            TowelStretcher.position = new Vector3(TowelStretcher.position.x, TopTransform.position.y, TowelStretcher.position.z);
             TowelStretcher.localScale = new Vector3(1f, 0f, 1f);
             StretchVelocity = 0f;
             SceneController.GotTowel(towel);
