@@ -253,9 +253,9 @@ namespace JaltaRen.Drink
 
             if (CanChangeFaceBehaviour)
             {
-                // The mood is floored at 2, so a drop never sets a mood below that value even for
+                // The mood is floored at Neutral, so a drop never sets a mood below it even for
                 // a low-appeal bottle, then FlipMood is applied to it.
-                Puppet.SetMood                  ((int)Mathf.Max(2, (int)bottle.Appeal));
+                Puppet.SetMood                  (Mathf.Max((int)MoodKey.Neutral, (int)bottle.Appeal));
                 Puppet.FlipMood                 ();
                 SetFaceBehaviour                (DrinkEvent.OnDropBottle);
             }
