@@ -28,7 +28,7 @@ namespace JaltaRen.Tests {
 		}
 
 		[Fact]
-		public void J1_SpongeLathersBodyAndFaceWithBubblesScrubSoundAndWashFace() {
+		public void SpongeLathersBodyAndFaceWithBubblesScrubSoundAndWashFace() {
 			Scrub(-0.6f);
 			Run("move 0 0.2", "wait 0.1");
 			Assert.True(Volume("Scrub") > 0.05f);
@@ -45,7 +45,7 @@ namespace JaltaRen.Tests {
 		}
 
 		[Fact]
-		public void J2_StreamRinsesSudsUnderItPushesHeadAndRaisesPanic() {
+		public void StreamRinsesSudsUnderItPushesHeadAndRaisesPanic() {
 			Scrub(-0.6f);
 			Run("up", "wait 2");
 			var suds = All<BodySoapSud>().Where(s => !(s is FaceSoapSud) && s.ScaleProgressTarget > 0).ToArray();
@@ -64,7 +64,7 @@ namespace JaltaRen.Tests {
 		}
 
 		[Fact]
-		public void J2_WithoutAHeadOverlayTheStreamFallsWithoutHitting() {
+		public void WithoutAHeadOverlayTheStreamFallsWithoutHitting() {
 			foreach (var overlay in All<HeadColliderOverlay>()) overlay.gameObject.SetActive(false);
 			Drag(Pos(One<HoseNozzle>()), new Vector2(0, 1));
 			Run("wait 1");
@@ -73,7 +73,7 @@ namespace JaltaRen.Tests {
 		}
 
 		[Fact]
-		public void J3_SprayShowersWhileHeldTailsOffAfterAndHitsSplash() {
+		public void SprayShowersWhileHeldTailsOffAfterAndHitsSplash() {
 			Drag(Pos(One<HoseNozzle>()), new Vector2(0, 1));
 			Run("wait 0.5");
 			Assert.NotEmpty(All<HoseSprayParticle>());
@@ -88,7 +88,7 @@ namespace JaltaRen.Tests {
 		}
 
 		[Fact]
-		public void J4_AnchorFollowsTheNozzleAlongTheTopAndTheRopeHangsBetween() {
+		public void AnchorFollowsTheNozzleAlongTheTopAndTheRopeHangsBetween() {
 			var anchor = One<HoseAnchor>();
 			var nozzle = One<HoseNozzle>();
 			float top = anchor.Position.y;
@@ -104,7 +104,7 @@ namespace JaltaRen.Tests {
 		}
 
 		[Fact]
-		public void J5_ToyIsPickedUpDroppedFloatsAndAFlungToyIsReplaced() {
+		public void ToyIsPickedUpDroppedFloatsAndAFlungToyIsReplaced() {
 			var toys = One<BathToyStash>().GetComponentsInChildren<BathToy>(true);
 			var toy = One<BathToy>();
 			Assert.Single(toys, t => t.gameObject.activeSelf);
@@ -134,7 +134,7 @@ namespace JaltaRen.Tests {
 		}
 
 		[Fact]
-		public void J5_ToyDroppedOutOfReachFlipsTheMoodAndIdles() {
+		public void ToyDroppedOutOfReachFlipsTheMoodAndIdles() {
 			var toy = One<BathToy>();
 			Drag(toy.Position, new Vector2(2.5f, 0.5f));
 			Run("wait 0.5", "up", "wait 1");
@@ -143,7 +143,7 @@ namespace JaltaRen.Tests {
 		}
 
 		[Fact]
-		public void J6_SpongeAndNozzleFollowTheWaterRules() {
+		public void SpongeAndNozzleFollowTheWaterRules() {
 			var sponge = One<BathSponge>();
 			Vector2 start = sponge.Position;
 			Drag(start, new Vector2(-2, 1));
@@ -162,7 +162,7 @@ namespace JaltaRen.Tests {
 		}
 
 		[Fact]
-		public void J7_BubblesComeFromEverySource() {
+		public void BubblesComeFromEverySource() {
 			Scrub(-0.6f);
 			Assert.NotEmpty(All<TubBubble>());
 			Run("up", "wait 4");
@@ -180,7 +180,7 @@ namespace JaltaRen.Tests {
 		}
 
 		[Fact]
-		public void J8_FoamAndWaterLineBob() {
+		public void FoamAndWaterLineBob() {
 			var foam = One<TubFoam>();
 			var tub = One<Tub>();
 			float y0 = foam.transform.position.y, line0 = tub.SurfaceAt(2);
@@ -191,7 +191,7 @@ namespace JaltaRen.Tests {
 		}
 
 		[Fact]
-		public void J9_PokeAndBoredom() {
+		public void PokeAndBoredom() {
 			Run("tap 0 0", "wait 0.1");
 			Assert.Equal("OnPoke", Face);
 			Assert.Null(Puppet.Target);
@@ -203,7 +203,7 @@ namespace JaltaRen.Tests {
 		}
 
 		[Fact]
-		public void J10_EachEventHasItsSound() {
+		public void EachEventHasItsSound() {
 			Assert.Equal(new[] { "sound: Scrub" }, m_Lines);
 			Drag(Pos(One<BathToy>()), new Vector2(1.5f, 0.5f), new Vector2(6, 0));
 			Run("up", "wait 3");
