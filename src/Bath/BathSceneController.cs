@@ -183,9 +183,9 @@ namespace JaltaRen.Bath {
 		/// </summary>
 		private void LatherUp(BathSponge sponge) {
 			var speedSqrd = sponge.Velocity.sqrMagnitude;
-			var speedLimit = 0.01f;
+			var speedSqrdLimit = 0.01f;
 			var maxLatherRate = 0.1f;
-			var latherRate = Mathf.Clamp01(speedSqrd / speedLimit);
+			var latherRate = Mathf.Clamp01(speedSqrd / speedSqrdLimit);
 			var latherAmount = maxLatherRate * latherRate;
 
 			// Find washable part under sponge
@@ -223,8 +223,8 @@ namespace JaltaRen.Bath {
 		private void LatherDown(HoseStreamParticle particle, Collider2D headCollider) {
 			// Test for collision in the area under the particle, down to the bottom of the head collider
 			var particleRadius = particle.Radius;
-			var start = (Vector2)particle.Position + -particleRadius*Vector2.right;
-			var end = (Vector2)particle.Position + particleRadius*Vector2.right;
+			var start = particle.Position + -particleRadius*Vector2.right;
+			var end = particle.Position + particleRadius*Vector2.right;
 			end.y = headCollider.bounds.min.y;
 			var layerMask = 1 << particle.gameObject.layer;
 			var colliders = Physics2D.OverlapAreaAll(start, end, layerMask);
@@ -243,14 +243,14 @@ namespace JaltaRen.Bath {
 		}
 		
 		private void ApplyStreamCollisionForce(HoseStreamParticle particle) {
-			var colliderPosition = particle.Position;
+			var particlePosition = particle.Position;
 			// The head is pulled toward a point 80% of the pull distance limit ahead of the
 			// particle, along its direction of travel.
 			var attractDistance = 0.8f * Puppet.PullController.DistanceLimit;
 			var attractStrength = Puppet.PullController.Strength;
-			var attractTarget = colliderPosition + attractDistance * particle.Velocity.normalized;
+			var attractTarget = particlePosition + attractDistance * particle.Velocity.normalized;
 			
-			Puppet.PullBodyPartController.PullPartTowardPoint(Puppet.BodyPartsByKey[BodyPartKey.Head], colliderPosition, attractTarget, attractStrength);
+			Puppet.PullBodyPartController.PullPartTowardPoint(Puppet.BodyPartsByKey[BodyPartKey.Head], particlePosition, attractTarget, attractStrength);
 		}
 		#endregion
 	}
