@@ -92,8 +92,7 @@ namespace JaltaRen.Bath {
 			set {
 				value = Mathf.Clamp01(value);
 
-				var viewMinScale = value == 0f ? 0f : Mathf.Max(MinScale, value);
-				m_ScaleProgressTarget = viewMinScale;
+				m_ScaleProgressTarget = value == 0f ? 0f : Mathf.Max(MinScale, value);
 			}
 		}
 		#endregion
@@ -197,8 +196,8 @@ namespace JaltaRen.Bath {
 		#region Support
 		private Vector2 GetRandomOffset(float length) {
 			length = Particles.Count > 0 ? length : 0f;
-			var rand = Random.Range(0, 6) * 30f;
-			return Quaternion.Euler(rand * Vector3.forward) * (length * Vector3.right);
+			var angle = Random.Range(0, 6) * 30f;
+			return Quaternion.Euler(angle * Vector3.forward) * (length * Vector3.right);
 		}
 		#endregion
 	}
