@@ -55,8 +55,7 @@ namespace JaltaRen.Bath
 			// frame, so spray starts and stops gradually.
 			float target = Nozzle.IsGrabbed ? 1 : 0;
 			float remaining = target - TriggerValue;
-			float response = TriggerResponse;
-			TriggerValue += response * remaining;
+			TriggerValue += TriggerResponse * remaining;
 		}
 
 		private void Spray()
@@ -70,14 +69,14 @@ namespace JaltaRen.Bath
 
 		private void CreateSprayParticle()
 		{
-			float sign = MathUtil.RandomSign() * UnityEngine.Random.value;
+			float randomFactor = MathUtil.RandomSign() * UnityEngine.Random.value;
 			HoseSprayParticle particle = ParticlePool.Depool();
 			// Depool can return nothing, which skips this particle.
 			if (particle) {
 				// Turns the particle's velocity by up to ±SpreadAngle degrees and shifts the start
 				// by up to ±SpreadDistance, using the same random factor for both.
-				particle.Velocity = (Vector2) (Quaternion.Euler(sign * SpreadAngle * Vector3.forward) * particle.Velocity);
-				particle.Position = Nozzle.Bottom + sign * SpreadDistance * Vector2.right + particle.Velocity;
+				particle.Velocity = (Vector2) (Quaternion.Euler(randomFactor * SpreadAngle * Vector3.forward) * particle.Velocity);
+				particle.Position = Nozzle.Bottom + randomFactor * SpreadDistance * Vector2.right + particle.Velocity;
 			}
 		}
 
