@@ -40,7 +40,7 @@ namespace JaltaRen.Diaper {
 		/// </summary>
 		protected override Vector2 TargetPointOffset {
 			get {
-				return Vector2.one * 0.2f + DiaperTimer * Mathf.Sin(ShakeFrequency * 2f * 3.1415927f * Time.time) * Vector2.right;
+				return Vector2.one * 0.2f + DiaperTimer * Mathf.Sin(ShakeFrequency * 2f * Mathf.PI * Time.time) * Vector2.right;
 			}
 		}
 
@@ -67,8 +67,8 @@ namespace JaltaRen.Diaper {
 
 		void ShakeHead() {
 			// Mirrors the target point through the face, so the head looks away from it.
-			Vector2 rand = 2 * Face.Position - TargetPoint;
-			Puppet.LookController.LookAt(rand);
+			Vector2 lookPoint = 2 * Face.Position - TargetPoint;
+			Puppet.LookController.LookAt(lookPoint);
 		}
 	}
 }
