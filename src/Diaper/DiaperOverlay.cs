@@ -58,7 +58,7 @@ namespace JaltaRen.Diaper {
 			// ResetDiaper runs.
 			if (Touch != null && !PulledDiaperOff) {
 
-				DiaperAnimator.gameObject.transform.gameObject.SetActive(false);
+				DiaperAnimator.gameObject.SetActive(false);
 				DiaperStretchMesh.gameObject.SetActive(false);
 				DirtyDiaperOnPuppet = false;
 
