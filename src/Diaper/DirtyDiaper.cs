@@ -170,14 +170,14 @@ namespace JaltaRen.Diaper {
 			// Squash trails height by a quarter of the gap each frame, so motion in a frame
 			// stretches the mesh.
 			Squash += diff * 0.25f; // Magic value depends on frame rate
-			diff = 1f + (height - Squash);
+			var stretch = 1f + (height - Squash);
 
 			// Keeps the stretch between 0.9 and 2.6; the x scale is the inverse, which roughly
 			// keeps area.
-			diff = Mathf.Clamp(diff, 0.9f, 2.6f);
+			stretch = Mathf.Clamp(stretch, 0.9f, 2.6f);
 
 			// Apply the deformation
-			MeshContainer.localScale = new Vector3(1.0f / diff, diff, 1f);
+			MeshContainer.localScale = new Vector3(1.0f / stretch, stretch, 1f);
 
 			// Little bit of rotation
 			MeshContainer.eulerAngles = new Vector3 (0f, 0f, Velocity.x * -200f);
