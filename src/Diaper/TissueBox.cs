@@ -203,9 +203,9 @@ namespace JaltaRen.Diaper
         void PoolTissues()
         {
             //look for tissue topper source
-            Tissue testSource = GetComponentInChildren< Tissue >() ;
+            Tissue source = GetComponentInChildren< Tissue >() ;
 
-            if( testSource == null )
+            if( source == null )
             {
                 Debug.Log( "Couldn't find Tissue source object, can't create tissues" ) ;
                 return ;
@@ -215,16 +215,16 @@ namespace JaltaRen.Diaper
             int poolCount = 30 ;
             for( int i = 0 ; i < poolCount ; i++ )
             {
-                GameObject onion = Instantiate( testSource.gameObject ) as GameObject ;
-                Tissue layers = onion.GetComponent< Tissue >() ;
+                GameObject clone = Instantiate( source.gameObject ) ;
+                Tissue tissue = clone.GetComponent< Tissue >() ;
 
-                layers.Transform.parent = Transform ;
-                PooledTissues.Add( layers ) ;
+                tissue.Transform.parent = Transform ;
+                PooledTissues.Add( tissue ) ;
 
-                onion.SetActive( false ) ;
+                clone.SetActive( false ) ;
             }
 
-            testSource.gameObject.SetActive( false ) ; //hide source
+            source.gameObject.SetActive( false ) ; //hide source
         }
 
         void OnTouchDown( TouchArea touchArea, Touch touch )
