@@ -113,11 +113,11 @@ namespace JaltaRen.Diaper
                 // the lid height.
                 yTimeAtHeight += Mathf.Sqrt( yNudgeTime ) ;
 
-                float xXlocation = Transform.position.x + HorizontalDistanceAtTime( vel, yTimeAtHeight ) ;
+                float xLocation = Transform.position.x + HorizontalDistanceAtTime( vel, yTimeAtHeight ) ;
 
                 if( 
-                    xXlocation > Trashcan.LeftBound.position.x &&
-                    xXlocation < Trashcan.RightBound.position.x
+                    xLocation > Trashcan.LeftBound.position.x &&
+                    xLocation < Trashcan.RightBound.position.x
                     )
                 {
                     float xDiffRequired = Trashcan.ThrowHeight.position.x - Transform.position.x ;
@@ -154,8 +154,8 @@ namespace JaltaRen.Diaper
             // 2|g|
 
             float velocity = vel.magnitude ;
-            float factor = Mathf.Atan2( vel.y, vel.x ) ;
-            float x = Mathf.Sin( factor ) ;
+            float angle = Mathf.Atan2( vel.y, vel.x ) ;
+            float x = Mathf.Sin( angle ) ;
             float y = velocity * velocity * ( x * x ) ;
             float denominator = 2.0f * Mathf.Abs( Gravity ) ;
             float result = y / denominator ;
@@ -174,8 +174,8 @@ namespace JaltaRen.Diaper
             //       |g|
 
             float velocity = vel.magnitude ;
-            float factor = Mathf.Atan2( vel.y, vel.x ) ;
-            float x = Mathf.Sin( 2.0f  * factor ) ;
+            float angle = Mathf.Atan2( vel.y, vel.x ) ;
+            float x = Mathf.Sin( 2.0f  * angle ) ;
             float y = velocity * velocity * x ;
             float denominator = Mathf.Abs( Gravity ) ;
             float result = y / denominator ;
