@@ -172,15 +172,15 @@ namespace JaltaRen.Diaper
                 float diff = Mathf.Max( Mathf.Abs( CurrentRotation - TargetRotation ) * RotationResponse, 0.1f ) ;
                 float newRotation = Mathf.MoveTowards( CurrentRotation, TargetRotation, diff ) ;
 
-                float rotDiff = CurrentRotation ;
+                float previousRotation = CurrentRotation ;
                 CurrentRotation = newRotation ;
 
-                if( rotDiff < CurrentRotation )
+                if( previousRotation < CurrentRotation )
                 {
                     LidState = States.Opening ;
                 }
 
-                if( rotDiff > CurrentRotation )
+                if( previousRotation > CurrentRotation )
                 {
                     LidState = States.Closing ;
                 }
