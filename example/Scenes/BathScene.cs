@@ -73,9 +73,9 @@ namespace JaltaRen.Example {
 			var head = baby.GetComponentInChildren<Head>(true);
 			var torso = baby.GetComponentInChildren<Torso>(true);
 
-			var collider = Art.Child(baby.transform, "HeadColliderOverlay").AddComponent<HeadColliderOverlay>();
-			collider.BodyPart = head;
-			var box = collider.gameObject.AddComponent<BoxCollider2D>();
+			var headOverlay = Art.Child(baby.transform, "HeadColliderOverlay").AddComponent<HeadColliderOverlay>();
+			headOverlay.BodyPart = head;
+			var box = headOverlay.gameObject.AddComponent<BoxCollider2D>();
 			box.size = new Vector2(0.9f, 1.2f);
 			box.offset = new Vector2(0, 0.1f);
 
